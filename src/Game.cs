@@ -131,7 +131,7 @@ public class Game : MonoBehaviour
 			m_instance.m_saveToWeb = (GameObject)Object.Instantiate(Resources.Load("Framework/SaveToWeb"));
             m_instance.m_purchaseManager = new PurchaseManager();
             // Purchase setup depends on which build flavour GameVersion reports.
-            m_instance.m_purchaseManager.Init(m_instance.GetIsLiteVersion(), m_instance.GetIsAmazonVersion(), m_instance.GetIsQuaveLorVersion());
+            m_instance.m_purchaseManager.Init(m_instance.GetIsLiteVersion(), m_instance.GetIsAmazonVersion(), m_instance.GetIsDreamSkyVersion());
             m_instance.m_saveManager = new SaveManager();
             m_instance.m_playerSpawnManager = m_instance.GetComponent<PlayerSpawnManager>();
             m_instance.m_unlockablesManager = new UnlockablesManager();
@@ -593,7 +593,7 @@ public class Game : MonoBehaviour
     {
         return m_version.m_isAmazonBuild;
     }
-    public bool GetIsQuaveLorVersion()
+    public bool GetIsDreamSkyVersion()
     {
         return m_version.m_isQuaveLorBuild;
     }
@@ -712,6 +712,14 @@ public class Game : MonoBehaviour
     
     public void BringUpNoConnectionDialog()
     {
+        GenericDialogBox gdb = m_UIScreenManager.m_genericDialogScreen;
+        gdb.SetTitleText(Language.Get("NoConnectionTitle"));
+        gdb.SetBodyText(Language.Get("NoConnectionBody"));
+        gdb.SetLayoutType(GenericDialogBox.ButtonLayout.SingleSmall);
+        gdb.SetTinting(GenericDialogBox.Tinting.Warning);
+        gdb.SetButton0Delegate(new GenericDialogResultDelegate(NoNetworkDialogDelegate));
+        gdb.GetButtonForIndex(0).m_caption.Text = Language.Get("OKText");
+        m_UIScreenManager.PushScreen(gdb);
     }
 
     private void NoNetworkDialogDelegate(int buttonIndex) { }

@@ -108,9 +108,8 @@ public class UIButtonGamepadHelper : MonoBehaviour
 
 	// Update is called once per frame
 	void Update () {
-        // errored is set once CreateContextButton fails, and from then on this helper never
-        // handles input again.
-        if (null == linkedButton || errored)
+        // errored only records that no icon could be made; the press is still handled without it.
+        if (null == linkedButton)
         {
             return;
         }        
@@ -366,7 +365,7 @@ public class UIButtonGamepadHelper : MonoBehaviour
                 return icon;
             }
         }
-        // Reached whenever no icon can be made; it stops Update from running for this helper.
+        // Reached whenever no icon can be made; the button still takes its gamepad press.
         errored = true;
         return null;
     }

@@ -1,0 +1,16 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// The in-level camera. Spawn points push the settings it should follow; the last one pushed is
+/// in use.
+/// </summary>
+public class CameraScrolling : MonoBehaviour
+{
+	public List<CameraSettings> m_settingsStack = new List<CameraSettings>();
+
+	public void PushCameraSettings(CameraSettings settings)
+	{
+		m_settingsStack.Add(settings);
+	}
+}

@@ -1,0 +1,28 @@
+using UnityEngine;
+
+/// <summary>
+/// The player's character. The level content that moves it is not here: it only goes to its spawn
+/// point.
+/// </summary>
+public class PlayerController : MonoBehaviour
+{
+	protected Transform m_spawnPoint;
+
+	public void SetSpawnPoint(Transform spawnPoint)
+	{
+		m_spawnPoint = spawnPoint;
+	}
+
+	/// <summary>
+	/// Moves to the spawn point, and lets that point's SpawnPoint (if it has one) set the camera.
+	/// </summary>
+	public void Spawn()
+	{
+		transform.position = m_spawnPoint.position;
+		SpawnPoint point = m_spawnPoint.GetComponent<SpawnPoint>();
+		if (null != point)
+		{
+			point.Spawn();
+		}
+	}
+}
