@@ -8,6 +8,15 @@ public class PlayerController : MonoBehaviour
 {
 	protected Transform m_spawnPoint;
 
+	/// <summary>
+	/// The player persists across scenes: Game moves it to each level's spawn point, and destroys
+	/// it when a level wants none.
+	/// </summary>
+	void Awake()
+	{
+		DontDestroyOnLoad(gameObject);
+	}
+
 	public void SetSpawnPoint(Transform spawnPoint)
 	{
 		m_spawnPoint = spawnPoint;

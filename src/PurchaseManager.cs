@@ -58,7 +58,7 @@ public class PurchaseManager
     private static int kShadowFingerUseDays = 0;
     private static int kShadowFingerUseHours = 1;
     private static int kShadowFingerUseMinutes = 0;
-    private static System.TimeSpan kShadowFingerUseTimer = new System.TimeSpan(kShadowFingerUseDays, kShadowFingerUseHours, kShadowFingerUseMinutes);
+    private static System.TimeSpan kShadowFingerUseTimer = new System.TimeSpan(kShadowFingerUseDays, kShadowFingerUseHours, kShadowFingerUseMinutes, 0);
 
     private bool[] m_chunkAvailableForPurchase;
 
