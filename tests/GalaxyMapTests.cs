@@ -27,7 +27,7 @@ public class GalaxyMapTests : IDisposable
 		if (value == null) PlayerPrefs.DeleteKey(key); else PlayerPrefs.SetString(key, value);
 	}
 
-	/// <summary>Scrap totals and saved map place, then a restart: TitleScreen loaded and its first frame run.</summary>
+	/// <summary>Scrap totals and saved map place, then a restart: TitleScreen loaded and run for the given time.</summary>
 	static void Load(int normal, int inferno, string galaxy, string star = null, int levelSelect = 0, float seconds = 3f)
 	{
 		PlayerPrefs.SetInt("TotalValueOfCollectablesSecured", normal);
@@ -155,7 +155,7 @@ public class GalaxyMapTests : IDisposable
 
 		Tap("LevelSelectBackButton");
 		Assert.Equal("GalaxySelection", Top());
-		Assert.False(Shown("HomeStar1Button"));
+		Assert.True(Vector3.Distance(Pos("Spaceship"), Pos("HomeGalaxyShipAnchor")) > 1f);
 		Wait(2f);
 		Assert.True(Vector3.Distance(Pos("Spaceship"), Pos("HomeGalaxyShipAnchor")) < 0.5f);
 		Assert.True(Shown("HomeStar1Button") && Shown("NorthGalaxyButton"));
