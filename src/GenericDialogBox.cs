@@ -159,29 +159,10 @@ public class GenericDialogBox : UIScreen
 	/// </summary>
 	public override void OnScreenStatusChange( eStatus activeStatus )
 	{
-		switch ( activeStatus )
+		Show( IsOnTop( activeStatus ) );
+		if ( activeStatus == eStatus.IGotPoppedOff )
 		{
-			case eStatus.IGotPushedOn:
-			case eStatus.IAmBackOnTop:
-			case eStatus.PopupRemoved:
-			{
-				Show( true );
-				break;
-			}
-
-			case eStatus.IGotPoppedOff:
-			{
-				Show( false );
-				ClearDelegates();
-				break;
-			}
-
-			case eStatus.SomeoneOnTopOfMe:
-			case eStatus.PopupOnTop:
-			{
-				Show( false );
-				break;
-			}
+			ClearDelegates();
 		}
 	}
 

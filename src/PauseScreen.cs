@@ -53,24 +53,7 @@ public class PauseScreen : UIScreen
 
 	public override void OnScreenStatusChange( eStatus activeStatus )
 	{
-		switch ( activeStatus )
-		{
-			case eStatus.IGotPushedOn:
-			case eStatus.IAmBackOnTop:
-			case eStatus.PopupRemoved:
-			{
-				Show( true );
-				break;
-			}
-
-			case eStatus.IGotPoppedOff:
-			case eStatus.SomeoneOnTopOfMe:
-			case eStatus.PopupOnTop:
-			{
-				Show( false );
-				break;
-			}
-		}
+		Show( IsOnTop( activeStatus ) );
 	}
 
 	public override bool HandleSystemEvent( SystemEvent evt )

@@ -42,4 +42,13 @@ public class UIScreen : MonoBehaviour
 	{
 		return false;
 	}
+
+	/// <summary>
+	/// True for the statuses that leave this screen on top: pushed on, back on top, or a popup
+	/// over it removed.
+	/// </summary>
+	protected static bool IsOnTop( eStatus activeStatus )
+	{
+		return activeStatus == eStatus.IGotPushedOn || activeStatus == eStatus.IAmBackOnTop || activeStatus == eStatus.PopupRemoved;
+	}
 }
