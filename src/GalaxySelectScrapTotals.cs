@@ -17,7 +17,6 @@ public class GalaxySelectScrapTotals
 
 	public SpriteText m_normalText;
 	public SpriteText m_infernoText;
-	public SimpleSprite m_backing;		// optional
 	public float m_moveOnscreenTime = 0.3f;
 
 	State m_currState = State.Hidden;
@@ -27,10 +26,6 @@ public class GalaxySelectScrapTotals
 	{
 		m_normalText.SetCamera( camera );
 		m_infernoText.SetCamera( camera );
-		if ( null != m_backing )
-		{
-			m_backing.SetCamera( camera );
-		}
 	}
 
 	public void SetStats( int normal, int flaming )
@@ -92,19 +87,11 @@ public class GalaxySelectScrapTotals
 	{
 		m_normalText.Hide( hide );
 		m_infernoText.Hide( hide );
-		if ( null != m_backing )
-		{
-			m_backing.Hide( hide );
-		}
 	}
 
 	void SetAlpha( float alpha )
 	{
 		UIUtils.SetAlpha( m_normalText, alpha );
 		UIUtils.SetAlpha( m_infernoText, alpha );
-		if ( null != m_backing )
-		{
-			UIUtils.SetAlpha( m_backing, alpha );
-		}
 	}
 }

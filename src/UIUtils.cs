@@ -27,11 +27,6 @@ public static class UIUtils
 		sprite.SetColor( color );
 	}
 
-	public static void SetColor( SpriteText text, Color color )
-	{
-		text.SetColor( color );
-	}
-
 	public static void SetSize( SpriteRoot sprite, float width, float height )
 	{
 		sprite.SetSize( width, height );

@@ -1,6 +1,5 @@
 // Stand-in for the EZ GUI sprite and button library: sprites and texts keep their size, colour and
 // visibility (nothing is drawn); a button's TAP calls its handler as the inspector wired it.
-using System.Reflection;
 using UnityEngine;
 
 public struct POINTER_INFO
@@ -68,27 +67,9 @@ public class UIButton : SpriteRoot
 				break;
 			case POINTER_INFO.INPUT_EVENT.TAP:
 				m_controlState = CONTROL_STATE.NORMAL;
-				if (scriptWithMethodToInvoke != null && !string.IsNullOrEmpty(methodToInvoke))
+				if (scriptWithMethodToInvoke != null && !string.IsNullOrEmpty(methodToInvoke) && !Host.Call(scriptWithMethodToInvoke, methodToInvoke, null))
 				{
-					MethodInfo m = null;
-					for (System.Type t = scriptWithMethodToInvoke.GetType(); m == null && t != null; t = t.BaseType)
-					{
-						m = t.GetMethod(methodToInvoke, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, System.Type.EmptyTypes, null);
-					}
-					if (m == null)
-					{
-						Debug.LogError("UIButton " + name + ": no method " + methodToInvoke + " on " + scriptWithMethodToInvoke.GetType().Name);
-						return;
-					}
-					try
-					{
-						m.Invoke(scriptWithMethodToInvoke, null);
-					}
-					catch (TargetInvocationException e)
-					{
-						Host.LastException = e.InnerException;
-						Debug.LogError(e.InnerException.GetType().Name + ": " + e.InnerException.Message + "\n" + e.InnerException.StackTrace);
-					}
+					Debug.LogError("UIButton " + name + ": no method " + methodToInvoke + " on " + scriptWithMethodToInvoke.GetType().Name);
 				}
 				break;
 		}

@@ -2,11 +2,11 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
-using System.Text;
+using System.Linq;
 using System.Threading;
-using System.Threading.Tasks;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Http;
+using Microsoft.Extensions.Logging;
 
 /// <summary>
 /// Answers the game's form posts. The form field "d" is "udid,appid,op[,data]": op 0 registers the
@@ -18,7 +18,7 @@ public class SaveGameServer
 {
 	private string m_dataFile;
 	private Dictionary<string, string> m_saves = new Dictionary<string, string>();
-	private TcpListener m_listener;
+	private WebApplication m_app;
 
 	public SaveGameServer(string dataFile = null)
 	{
@@ -38,109 +38,33 @@ public class SaveGameServer
 	}
 
 	/// <summary>
-	/// Listens on 127.0.0.1 and returns the bound port; port 0 picks a free one.
+	/// Listens on 127.0.0.1 and returns the bound port; port 0 picks a free one. Any host and path
+	/// is answered, so requests sent through a proxy setting reach it.
 	/// </summary>
 	public int Start(int port = 0)
 	{
-		m_listener = new TcpListener(IPAddress.Loopback, port);
-		m_listener.Start();
-		Task.Run(AcceptLoop);
-		return ((IPEndPoint)m_listener.LocalEndpoint).Port;
+		WebApplicationBuilder builder = WebApplication.CreateSlimBuilder();
+		builder.Logging.ClearProviders();
+		m_app = builder.Build();
+		m_app.Urls.Add("http://127.0.0.1:" + port);
+		m_app.Run(async context =>
+		{
+			string d = context.Request.HasFormContentType ? (string)(await context.Request.ReadFormAsync())["d"] : null;
+			string answer = Answer(d);
+			if (answer == null)
+			{
+				context.Response.StatusCode = 400;
+				answer = "bad request";
+			}
+			await context.Response.WriteAsync(answer);
+		});
+		m_app.StartAsync().GetAwaiter().GetResult();
+		return new Uri(m_app.Urls.First()).Port;
 	}
 
 	public void Stop()
 	{
-		m_listener.Stop();
-	}
-
-	private async Task AcceptLoop()
-	{
-		while (true)
-		{
-			TcpClient client;
-			try
-			{
-				client = await m_listener.AcceptTcpClientAsync();
-			}
-			catch (Exception)
-			{
-				return; // stopped
-			}
-			_ = Task.Run(() => Serve(client));
-		}
-	}
-
-	/// <summary>
-	/// One request a connection: reads the headers and the body, answers, closes.
-	/// </summary>
-	private void Serve(TcpClient client)
-	{
-		using (client)
-		{
-			try
-			{
-				NetworkStream stream = client.GetStream();
-				List<byte> received = new List<byte>();
-				byte[] buffer = new byte[4096];
-				int headerEnd = -1;
-				while (headerEnd < 0)
-				{
-					int n = stream.Read(buffer, 0, buffer.Length);
-					if (n <= 0)
-					{
-						return;
-					}
-					received.AddRange(new ArraySegment<byte>(buffer, 0, n));
-					headerEnd = IndexOfHeaderEnd(received);
-				}
-
-				string[] headerLines = Encoding.ASCII.GetString(received.GetRange(0, headerEnd).ToArray()).Split("\r\n");
-				int contentLength = 0;
-				foreach (string header in headerLines)
-				{
-					int colon = header.IndexOf(':');
-					if (colon < 0)
-					{
-						continue;
-					}
-					string name = header.Substring(0, colon).Trim().ToLowerInvariant();
-					string value = header.Substring(colon + 1).Trim();
-					if (name == "content-length")
-					{
-						contentLength = int.Parse(value);
-					}
-				}
-
-				int bodyStart = headerEnd + 4;
-				while (received.Count - bodyStart < contentLength)
-				{
-					int n = stream.Read(buffer, 0, buffer.Length);
-					if (n <= 0)
-					{
-						break;
-					}
-					received.AddRange(new ArraySegment<byte>(buffer, 0, n));
-				}
-				string body = Encoding.UTF8.GetString(received.GetRange(bodyStart, received.Count - bodyStart).ToArray());
-
-				string status = "200 OK";
-				string answer = Answer(GetFormField(body, "d"));
-				if (answer == null)
-				{
-					status = "400 Bad Request";
-					answer = "bad request";
-				}
-				byte[] answerBytes = Encoding.UTF8.GetBytes(answer);
-				string head = "HTTP/1.1 " + status + "\r\nContent-Type: text/plain; charset=utf-8\r\nContent-Length: " + answerBytes.Length + "\r\nConnection: close\r\n\r\n";
-				byte[] headBytes = Encoding.ASCII.GetBytes(head);
-				stream.Write(headBytes, 0, headBytes.Length);
-				stream.Write(answerBytes, 0, answerBytes.Length);
-			}
-			catch (Exception e)
-			{
-				Console.Error.WriteLine("SaveGameServer: request failed: " + e.Message);
-			}
-		}
+		m_app.StopAsync().GetAwaiter().GetResult();
 	}
 
 	/// <summary>
@@ -198,36 +122,6 @@ public class SaveGameServer
 			lines.Add(save.Key + "," + save.Value);
 		}
 		File.WriteAllLines(m_dataFile, lines);
-	}
-
-	private static string GetFormField(string body, string field)
-	{
-		foreach (string pair in body.Split('&'))
-		{
-			int equals = pair.IndexOf('=');
-			if (equals >= 0 && Unescape(pair.Substring(0, equals)) == field)
-			{
-				return Unescape(pair.Substring(equals + 1));
-			}
-		}
-		return null;
-	}
-
-	private static string Unescape(string s)
-	{
-		return Uri.UnescapeDataString(s.Replace('+', ' '));
-	}
-
-	private static int IndexOfHeaderEnd(List<byte> bytes)
-	{
-		for (int i = 0; i + 3 < bytes.Count; i++)
-		{
-			if (bytes[i] == '\r' && bytes[i + 1] == '\n' && bytes[i + 2] == '\r' && bytes[i + 3] == '\n')
-			{
-				return i;
-			}
-		}
-		return -1;
 	}
 }
 

@@ -15,14 +15,12 @@ namespace UnityEngine
 		public static float time { get; private set; }
 		public static float realtimeSinceStartup { get; private set; }
 		public static float timeScale = 1f;
-		public static int frameCount { get; private set; }
 
 		internal static void Advance(float dt)
 		{
 			deltaTime = dt * timeScale;
 			time += deltaTime;
 			realtimeSinceStartup += dt;
-			frameCount++;
 		}
 	}
 
@@ -148,10 +146,7 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static void Log(object message) { Console.WriteLine(message); }
-		public static void Log(object message, Object context) { Log(message); }
-		public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }
 		public static void LogError(object message) { Console.Error.WriteLine("Error: " + message); }
-		public static void LogError(object message, Object context) { LogError(message); }
 	}
 
 	public static class SystemInfo
@@ -178,7 +173,6 @@ namespace UnityEngine
 	/// <summary>There is no Java here: a disposable no-op.</summary>
 	public class AndroidJavaObject : IDisposable
 	{
-		public AndroidJavaObject(string className, params object[] args) { }
 		protected AndroidJavaObject() { }
 		public void Dispose() { }
 	}
@@ -192,7 +186,6 @@ namespace UnityEngine
 	{
 		internal readonly List<KeyValuePair<string, string>> m_fields = new List<KeyValuePair<string, string>>();
 		public void AddField(string fieldName, string value) { m_fields.Add(new KeyValuePair<string, string>(fieldName, value)); }
-		public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
 	}
 
 	/// <summary>
@@ -205,7 +198,6 @@ namespace UnityEngine
 		public string error { get; private set; }
 		public bool isDone { get { return true; } }
 
-		public WWW(string url) : this(url, null) { }
 		public WWW(string url, WWWForm form)
 		{
 			text = string.Empty;
@@ -214,9 +206,7 @@ namespace UnityEngine
 				using (HttpClient client = new HttpClient())
 				{
 					client.Timeout = TimeSpan.FromSeconds(10);
-					HttpResponseMessage response = form == null
-						? client.GetAsync(url).GetAwaiter().GetResult()
-						: client.PostAsync(url, new FormUrlEncodedContent(form.m_fields)).GetAwaiter().GetResult();
+					HttpResponseMessage response = client.PostAsync(url, new FormUrlEncodedContent(form.m_fields)).GetAwaiter().GetResult();
 					text = response.Content.ReadAsStringAsync().GetAwaiter().GetResult();
 					if (!response.IsSuccessStatusCode)
 					{

@@ -43,7 +43,7 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>One frame: Start for new scripts, Update, coroutines, LateUpdate, then the end of frame.</summary>
+		/// <summary>One frame: Start for new scripts, Update, coroutines, then the end of frame.</summary>
 		public static void RunFrame(float dt)
 		{
 			Time.Advance(dt);
@@ -66,13 +66,6 @@ namespace UnityEngine
 			foreach (Coroutine co in s_coroutines.ToArray())
 			{
 				Step(co);
-			}
-			foreach (MonoBehaviour mb in live)
-			{
-				if (IsLive(mb))
-				{
-					Call(mb, "LateUpdate", null);
-				}
 			}
 			foreach (Object obj in s_destroyQueue.ToArray())
 			{
@@ -317,25 +310,12 @@ namespace UnityEngine
 			return co;
 		}
 
-		internal static void StopCoroutines(MonoBehaviour owner)
-		{
-			s_coroutines.RemoveAll(delegate(Coroutine co) { return co.m_owner == (object)owner; });
-		}
-
 		static void Step(Coroutine co)
 		{
 			if (co.m_owner.m_destroyed)
 			{
 				s_coroutines.Remove(co);
 				return;
-			}
-			if (co.m_wait > 0f)
-			{
-				co.m_wait -= Time.deltaTime;
-				if (co.m_wait > 0f)
-				{
-					return;
-				}
 			}
 			bool more = false;
 			try
@@ -349,10 +329,6 @@ namespace UnityEngine
 			if (!more)
 			{
 				s_coroutines.Remove(co);
-			}
-			else if (co.m_routine.Current is WaitForSeconds)
-			{
-				co.m_wait = ((WaitForSeconds)co.m_routine.Current).m_seconds;
 			}
 		}
 		#endregion

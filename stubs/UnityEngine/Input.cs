@@ -46,9 +46,7 @@ namespace UnityEngine
 		public static bool multiTouchEnabled { get { return true; } }
 		public static int touchCount { get { return s_touches.Length; } }
 		public static Touch GetTouch(int index) { return s_touches[index]; }
-		public static Touch[] touches { get { return (Touch[])s_touches.Clone(); } }
 		public static AccelerationEvent[] accelerationEvents { get { return (AccelerationEvent[])s_accelerationEvents.Clone(); } }
-		public static int accelerationEventCount { get { return s_accelerationEvents.Length; } }
 
 		/// <summary>Unity's key names: "escape", "return", "joystick button 3".</summary>
 		static string KeyName(KeyCode key)
