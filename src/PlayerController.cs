@@ -23,10 +23,15 @@ public class PlayerController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Moves to the spawn point, and lets that point's SpawnPoint (if it has one) set the camera.
+	/// Moves to the spawn point, and lets that point's SpawnPoint (if it has one) set the camera. A
+	/// level without a spawn point, such as the map, leaves the player where it is.
 	/// </summary>
 	public void Spawn()
 	{
+		if (null == m_spawnPoint)
+		{
+			return;
+		}
 		transform.position = m_spawnPoint.position;
 		SpawnPoint point = m_spawnPoint.GetComponent<SpawnPoint>();
 		if (null != point)

@@ -28,13 +28,13 @@ public class GalaxyMapTests : IDisposable
 	}
 
 	/// <summary>Scrap totals and saved map place, then a restart: TitleScreen loaded and run for the given time.</summary>
-	static void Load(int normal, int inferno, string galaxy, string star = null, int levelSelect = 0, float seconds = 3f)
+	static void Load(int normal, int inferno, string galaxy, string star = null, float seconds = 3f)
 	{
 		PlayerPrefs.SetInt("TotalValueOfCollectablesSecured", normal);
 		PlayerPrefs.SetInt("TotalValueOfFlamingCollectablesSecured", inferno);
 		Set("CurrentGalaxyName", galaxy);
 		Set("CurrentStarName", star);
-		PlayerPrefs.SetInt("levelSelect", levelSelect);
+		PlayerPrefs.DeleteKey("levelSelect");
 		Game.Instance().LoadLevel("TitleScreen");
 		Host.Run(seconds);
 	}
@@ -52,6 +52,7 @@ public class GalaxyMapTests : IDisposable
 	static void Tap(string name) { Program.Run("tap " + name); }
 	static void Key(string name) { Program.Run("key " + name); }
 	static void Wait(float seconds) { Program.Run("wait " + seconds); }
+	static void Visit(string star) { Tap(star + "Button"); Wait(2f); Tap("LevelSelectBackButton"); Wait(2f); }
 
 	[Fact]
 	public void AppearingShowsTotalsNeighboursStarsInTurnAndSlidesInTheShop()
@@ -178,27 +179,52 @@ public class GalaxyMapTests : IDisposable
 	}
 
 	[Fact]
-	public void WithoutTheNormalPackTheReminderShowsOnceOrTheOfferWhileOnline()
+	public void WithoutTheNormalPackAVisitToAStarBringsTheReminderOnceOrTheOfferWhileOnline()
 	{
 		Application.internetReachability = NetworkReachability.NotReachable;
 		PlayerPrefs.SetString(GalaxySelection.m_showSpecialOfferKey, "Planet3Unlocked");
-		Load(0, 0, null, levelSelect: 1);
+		Load(0, 0, null);
+		Assert.Equal("GalaxySelection", Top());
+		Visit("HomeStar1");
 		Assert.Equal("Enjoying the Game?", Text("DialogTitle"));
 		Tap("DialogCancelButton");
-		Tap("HomeStar1Button");
-		Wait(2f);
-		Tap("LevelSelectBackButton");
-		Wait(2f);
+		Visit("HomeStar1");
 		Assert.Equal("GalaxySelection", Top());
 		Assert.True(PlayerPrefs.HasKey(GalaxySelection.m_showSpecialOfferKey));
 
 		Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-		Load(0, 0, null, levelSelect: 1);
+		Visit("HomeStar1");
 		Assert.Equal("Special Offer", Text("DialogTitle"));
 		Tap("DialogCancelButton");
 		Assert.False(PlayerPrefs.HasKey(GalaxySelection.m_showSpecialOfferKey));
-		Load(0, 0, null, levelSelect: 1);
-		Assert.Equal("Enjoying the Game?", Text("DialogTitle"));
+	}
+
+	[Fact]
+	public void ALevelButtonLoadsThatLevelWithThePlayerAtItsSpawnPoint()
+	{
+		Load(0, 0, "HomeGalaxy", "HomeStar1");
+		Assert.Equal("1. First Steps", Text("LevelSelectLevel0ButtonCaption"));
+		Assert.False(Shown("LevelSelectLevel2Button"));
+		Tap("LevelSelectLevel1Button");
+		Wait(0.2f);
+		Assert.Equal(Scenes.Levels[1], Application.loadedLevelName);
+		Assert.Equal(Pos("SpawnPoint"), Game.Instance().GetPlayerObject().transform.position);
+	}
+
+	[Fact]
+	public void TheBonusButtonLoadsTheBonusLevelOnlyOnceEveryLevelOfTheStarIsCompleted()
+	{
+		Load(0, 0, "HomeGalaxy", "HomeStar1");
+		PlayerPrefs.SetInt(Scenes.Levels[0] + "CompletedStar", 1);
+		Tap("LevelSelectBonusButton");
+		Wait(0.2f);
+		Assert.Equal("TitleScreen", Application.loadedLevelName);
+		PlayerPrefs.SetInt(Scenes.Levels[1] + "CompletedStar", 1);
+		Tap("LevelSelectBonusButton");
+		Wait(0.2f);
+		Assert.Equal(Scenes.Levels[2], Application.loadedLevelName);
+		PlayerPrefs.DeleteKey(Scenes.Levels[0] + "CompletedStar");
+		PlayerPrefs.DeleteKey(Scenes.Levels[1] + "CompletedStar");
 	}
 
 	[Fact]

@@ -78,11 +78,9 @@ public static class TestLevels
 		return (Recorder)Object.FindObjectOfType(typeof(Recorder));
 	}
 
-	/// <summary>Back to the map through a level that lets a kept player go.</summary>
+	/// <summary>Back to the map, which lets a kept player go.</summary>
 	public static void Leave()
 	{
-		Game.Instance().LoadLevel("QuietLevel");
-		Host.Run(0.1f);
 		Game.Instance().LoadLevel("TitleScreen");
 		Host.Run(3f);
 	}
@@ -142,13 +140,14 @@ public class LevelFlowTests
 		Assert.Same(player, game.GetPlayerController());
 		Assert.False(player.m_powerupsActive);
 
+		// The map has no spawn point: the player is let go there, with no error.
 		TestLevels.Leave();
 		Assert.True(player == null);
 		Assert.Null(Host.LastException);
 	}
 
 	[Fact]
-	public void LevelInfoIsUpdatedOrAddedAndTheBonusLevelUnlocksWithEveryStar()
+	public void LevelInfoIsUpdatedOrAdded()
 	{
 		Game game = Game.Instance();
 		Game.LevelInfo[] infos = game.m_levelInfos;
@@ -168,23 +167,6 @@ public class LevelFlowTests
 		Assert.Throws<KeyNotFoundException>(delegate { game.GetNumCollectablesInLevel("Nowhere"); });
 		Assert.Equal(0, game.GetValueOfCollectablesInLevel("Nowhere"));
 		Assert.Equal("", game.GetLevelFancyName("Nowhere") + game.GetNumericalLevelName("Nowhere") + game.GetYoutubeURLForLevelName("Nowhere"));
-
-		List<string> star = new List<string> { Scenes.Levels[0], Scenes.Levels[1] };
-		game.SetStarsLevelNames(ref star);
-		PlayerPrefs.SetInt(star[0] + "CompletedStar", 1);
-		PlayerPrefs.DeleteKey(star[1] + "CompletedStar");
-		Assert.False(game.IsBonusLevelUnlocked());
-		PlayerPrefs.SetInt(star[1] + "CompletedStar", 1);
-		Assert.True(game.IsBonusLevelUnlocked());
-		TestLevels.Register();
-		game.SetBonusLevelName("QuietLevel");
-		game.LoadBonusLevel();
-		Host.Run(0.1f);
-		Assert.Equal("QuietLevel", Application.loadedLevelName);
-		PlayerPrefs.DeleteKey(star[0] + "CompletedStar");
-		PlayerPrefs.DeleteKey(star[1] + "CompletedStar");
-		game.SetBonusLevelName(null);
-		TestLevels.Leave();
 	}
 
 	[Fact]

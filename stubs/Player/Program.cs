@@ -161,6 +161,7 @@ public static class Program
 
 	static void Show()
 	{
+		Console.WriteLine("level: " + Application.loadedLevelName);
 		List<string> names = new List<string>();
 		foreach (UIScreen screen in Screens())
 		{

@@ -8,7 +8,10 @@ public static class Scenes
 	/// <summary>The levels of the map: galaxy, star, level names and whether a star needs scrap.</summary>
 	public static readonly string[] Levels = { "Level_1_1", "Level_1_2", "Level_1_3", "Level_2_1", "Level_2_2", "Level_3_1", "Level_3_2", "Level_Hell_1", "Level_Hell_2" };
 
-	/// <summary>Registers Framework/Game, Framework/SaveToWeb, Framework/StoreScreen and the level TitleScreen.</summary>
+	/// <summary>
+	/// Registers Framework/Game, Framework/SaveToWeb, Framework/StoreScreen, the level TitleScreen
+	/// and a stand-in level for each of the map's levels.
+	/// </summary>
 	public static void RegisterAll()
 	{
 		Host.Authoring = true;
@@ -16,6 +19,10 @@ public static class Scenes
 		Host.RegisterPrefab("Framework/SaveToWeb", Obj("SaveToWeb", null).AddComponent<SaveToWeb>().gameObject);
 		Host.RegisterPrefab("Framework/StoreScreen", BuildStore());
 		Host.RegisterLevel("TitleScreen", BuildTitleScreen());
+		foreach (string level in Levels)
+		{
+			Host.RegisterLevel(level, BuildLevel(level));
+		}
 		Host.Authoring = false;
 	}
 
@@ -133,6 +140,24 @@ public static class Scenes
 		return root;
 	}
 
+	/// <summary>
+	/// A stand-in for a level of the map, whose content is not in the repository: a main camera, and
+	/// a LevelAttributes that wants a player at its spawn point.
+	/// </summary>
+	static GameObject BuildLevel(string name)
+	{
+		GameObject root = Obj(name, null);
+		GameObject cam = Obj("Main Camera", root.transform);
+		cam.tag = "MainCamera";
+		cam.AddComponent<Camera>();
+		SpawnPoint point = Obj("SpawnPoint", root.transform, 3f, 2f).AddComponent<SpawnPoint>();
+		point.m_spawnPointName = "Start";
+		LevelAttributes attributes = Obj("LevelAttributes", root.transform).AddComponent<LevelAttributes>();
+		attributes.m_spawnPlayer = true;
+		attributes.m_defaultSpawnPoint = point.transform;
+		return root;
+	}
+
 	static GameObject BuildStore()
 	{
 		StoreScreen store = Obj("StoreScreen", null).AddComponent<StoreScreen>();
@@ -244,6 +269,12 @@ public static class Scenes
 		LevelSelectScreen levelSelect = Obj("LevelSelectScreen", root.transform).AddComponent<LevelSelectScreen>();
 		levelSelect.m_starNameText = Text("LevelSelectStarName", levelSelect.transform);
 		levelSelect.m_backButton = Button("LevelSelectBackButton", levelSelect.transform, levelSelect, "OnBackPressed");
+		for (int i = 0; i < levelSelect.m_levelButtons.Length; i++)
+		{
+			levelSelect.m_levelButtons[i] = Caption("LevelSelectLevel" + i + "Button", levelSelect.transform, levelSelect, "OnLevel" + i + "Pressed");
+		}
+		levelSelect.m_bonusButton = Caption("LevelSelectBonusButton", levelSelect.transform, levelSelect, "OnBonusPressed");
+		levelSelect.m_bonusButton.m_caption.Text = "Bonus";
 		levelSelect.m_galaxySelection = sel;
 		sel.m_levelSelectScreen = levelSelect;
 
