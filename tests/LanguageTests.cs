@@ -13,28 +13,11 @@ public class LanguageTests
 
 	public LanguageTests(GameFixture fixture) { m_fixture = fixture; }
 
-	static readonly string[] Codes = { "EN", "ZHCN", "DE", "ES", "FR", "HK", "IT", "JA", "KO", "ZHTW", "OK" };
-
-	/// <summary>The code that opens the screen is not in the repository: a prefab as the editor would hold it, instantiated and started, then pushed.</summary>
+	/// <summary>Opens the screen that Framework/Game holds, as the Player's language command does.</summary>
 	static LanguageSelectScreen Open()
 	{
-		Host.Authoring = true;
-		LanguageSelectScreen s = Scenes.Obj("LanguageSelectScreen", null).AddComponent<LanguageSelectScreen>();
-		s.m_fadeSprite = Scenes.Sprite("LanguageFade", s.transform, 960f);
-		s.m_dialogBox = Scenes.Sprite("LanguageDialog", s.transform, 400f);
-		s.m_title = Scenes.Text("LanguageTitle", s.transform);
-		s.m_title.Text = "Language";
-		s.m_Buttons = Scenes.Obj("LanguageButtons", s.transform);
-		s.m_flagButtons = Scenes.Obj("LanguageFlags", s.m_Buttons.transform);
-		foreach (string code in Codes)
-		{
-			Scenes.Button(code + "Button", s.m_flagButtons.transform, s, code + "ButtonPressed");
-		}
-		Host.Authoring = false;
-		s = (LanguageSelectScreen)UnityEngine.Object.Instantiate(s);
-		Host.RunFrame(Host.FrameTime);
-		Game.Instance().GetUIScreenManager().PushScreen(s);
-		return s;
+		Program.Run("language");
+		return Game.Instance().GetComponentInChildren<LanguageSelectScreen>();
 	}
 
 	static void RunUntil(Func<bool> done)
@@ -94,7 +77,6 @@ public class LanguageTests
 		Host.Run(1f);
 		Assert.Equal(400f, s.m_dialogBox.width, 3);
 		ui.PopScreen();
-		UnityEngine.Object.Destroy(s.gameObject);
 		Host.RunFrame(Host.FrameTime);
 	}
 
@@ -107,7 +89,7 @@ public class LanguageTests
 			Host.Run(1f);
 			Program.Run("tap ZHCNButton");
 			Host.Run(3f);
-			Assert.True(s == null && AllHidden(s));
+			Assert.True(AllHidden(s));
 			Assert.Equal(1f, Time.timeScale);
 			Assert.Equal("ZHS", PlayerPrefs.GetString("M2H_lastLanguage"));
 			Assert.EndsWith("Lang=ZHS", Game.Instance().GetSaveToWeb().CreatePlayerMetrics());

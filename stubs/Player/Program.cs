@@ -11,7 +11,7 @@ using UnityEngine;
 public static class Program
 {
 	const string Usage = "usage: Player PREFS_FILE [--saves SAVES_FILE]\n" +
-		"commands: tap NAME | key KEYCODE | wait SECONDS | show | remotesave | quit";
+		"commands: tap NAME | key KEYCODE | wait SECONDS | show | remotesave | language | quit";
 
 	public static int Main(string[] args)
 	{
@@ -96,6 +96,10 @@ public static class Program
 				// Stands in for the game's own caller of RemoteSave, which is not in the repository.
 				Game.Instance().GetSaveToWeb().RemoteSave();
 				Host.Run(0.2f);
+				break;
+			case "language":
+				// Stands in for the game's own opener of the language select screen, which is not in the repository.
+				Game.Instance().GetUIScreenManager().PushScreen(Game.Instance().GetComponentInChildren<LanguageSelectScreen>());
 				break;
 			default:
 				Console.WriteLine("unknown command '" + parts[0] + "'\n" + Usage);

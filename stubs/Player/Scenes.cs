@@ -124,6 +124,19 @@ public static class Scenes
 		pause.m_resumeButton = Button("PauseResumeButton", pause.transform, pause, "OnResumePressed");
 		ui.m_pauseScreen = pause;
 
+		LanguageSelectScreen lang = Obj("LanguageSelectScreen", root.transform).AddComponent<LanguageSelectScreen>();
+		lang.m_fadeSprite = Sprite("LanguageFade", lang.transform, 960f);
+		lang.m_dialogBox = Sprite("LanguageDialog", lang.transform, 400f);
+		lang.m_title = Text("LanguageTitle", lang.transform);
+		lang.m_title.Text = "Language";
+		lang.m_Buttons = Obj("LanguageButtons", lang.transform);
+		lang.m_flagButtons = Obj("LanguageFlags", lang.m_Buttons.transform);
+		foreach (string code in new string[] { "EN", "ZHCN", "DE", "ES", "FR", "HK", "IT", "JA", "KO", "ZHTW" })
+		{
+			Button(code + "Button", lang.m_flagButtons.transform, lang, code + "ButtonPressed");
+		}
+		Button("OKButton", lang.m_Buttons.transform, lang, "OKButtonPressed");
+
 		GameScreen gameScreen = Obj("GameScreen", root.transform).AddComponent<GameScreen>();
 		gameScreen.m_dpad.m_leftButton = Button("DPadLeft", gameScreen.transform, null, null);
 		gameScreen.m_dpad.m_rightButton = Button("DPadRight", gameScreen.transform, null, null);
