@@ -34,15 +34,9 @@ public class LanguageSelectScreen : UIScreen
 	private float m_timer;
 	private LanguageSelectScreen.State m_currState;
 
-	/// <summary>
-	/// A screen pushed before its Start keeps showing.
-	/// </summary>
 	private void Start()
 	{
-		if (this.m_currState == LanguageSelectScreen.State.Hidden)
-		{
-			this.SetState(LanguageSelectScreen.State.Hidden);
-		}
+		this.SetState(LanguageSelectScreen.State.Hidden);
 	}
 
 	public override void OnScreenStatusChange(UIScreen.eStatus activeStatus)

@@ -34,7 +34,8 @@ public static class Program
 		PlayerPrefs.Load(args[0]);
 		Scenes.RegisterAll();
 		Host.LoadFirstLevel("TitleScreen");
-		Host.RunFrame(Host.FrameTime);
+		// The game is made in the first frame and its screens start in the second, before any command.
+		Host.Run(2 * Host.FrameTime);
 
 		string line;
 		while ((line = Console.ReadLine()) != null)
