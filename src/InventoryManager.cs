@@ -196,12 +196,12 @@ Debug.Log( "Loading inventory manager. I will kill savetoweb" );
             string subString = s.Substring( i, index - i );
             InventoryItem item = new InventoryItem();
             item.Deserialize( subString );
-            // Items replace local entries without a timestamp check, and the result is not saved
-            // here.
+            // Items replace local entries without a timestamp check.
             m_inventory[ item.GetItemType() ] = item;
             i = index + 1;
         }
 
+        SaveToPlayerPrefs();
         Debug.Log( "Inventory has been deserialized" );
     }
 

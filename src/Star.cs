@@ -21,15 +21,11 @@ public class Star : MonoBehaviour
 	public int				m_numJunkToUnlock;
 	public bool				m_requiresFlamingJunkToUnlock;
 
-	// Found in the scene when not set.
+	// Set in the scene.
 	public GalaxySelection	m_galaxySelection;
 
 	void Start()
 	{
-		if (null == m_galaxySelection)
-		{
-			m_galaxySelection = (GalaxySelection)FindObjectOfType(typeof(GalaxySelection));
-		}
 		m_galaxySelection.AddStarChild(this);
 	}
 

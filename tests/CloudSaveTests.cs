@@ -52,7 +52,9 @@ public class CloudSaveTests
 			Assert.True(purchases.HasInfernoPack());
 			Assert.True(purchases.GetGameChunkPurchased((int)PurchaseManager.GameChunk.eOuterRimPack));
 			Assert.Equal(1, PlayerPrefs.GetInt("GameChunkBought7"));
-			Assert.Equal(magnets, inventory.GetItemCount(Magnet));
+			InventoryManager reloaded = new InventoryManager();
+			reloaded.Init();
+			Assert.Equal(magnets, reloaded.GetItemCount(Magnet));
 			Assert.Equal(1, PlayerPrefs.GetInt("SavedInventory"));
 		}
 		finally

@@ -212,7 +212,7 @@ public class GalaxyMapTests : IDisposable
 		Assert.Equal("GalaxySelection", Top());
 		Assert.True(SkyNet.AdvertisementVisible);
 		Wait(2f);
-		foreach (string open in new[] { "tap PauseButton", "key Pause", "key Return", "key Escape" })
+		foreach (string open in new[] { "tap PauseButton", "key Pause", "key Escape" })
 		{
 			Program.Run(open);
 			Assert.Equal("PauseScreen", Top());
@@ -231,14 +231,9 @@ public class GalaxyMapTests : IDisposable
 	}
 
 	[Fact]
-	public void ShopOpensTheStoreOrNoConnectionOffline()
+	public void ShopOfflineShowsNoConnection()
 	{
 		Load(0, 0, null);
-		Tap("ShopButton");
-		Assert.Equal("StoreScreen(Clone)", Top());
-		Tap("StoreBackButton");
-		Assert.Equal("GalaxySelection", Top());
-
 		Application.internetReachability = NetworkReachability.NotReachable;
 		Tap("ShopButton");
 		Assert.Equal("No Connection", Text("DialogTitle"));

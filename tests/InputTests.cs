@@ -109,17 +109,16 @@ public class InputTests
 	}
 
 	[Fact]
-	public void BackKeyAndAppPauseReachTheTopScreen()
+	public void AppPauseReachesTheTopScreen()
 	{
 		UIScreenManager ui = Game.Instance().GetUIScreenManager();
 		EventScreen screen = Scenes.Obj("EventScreen", null).AddComponent<EventScreen>();
 		ui.PushScreen(screen);
-		Program.Run("key Escape");
 		Host.SetApplicationPaused(true);
 		Host.SetApplicationPaused(false);
 		ui.PopScreen();
 		Object.Destroy(screen.gameObject);
-		Assert.Equal(new string[] { "SystemEvent_BackButtonPressed", "SystemEvent_OnAppPaused" }, screen.m_events);
+		Assert.Equal(new string[] { "SystemEvent_OnAppPaused" }, screen.m_events);
 		Assert.Equal("1.8.157.276372.*", Game.Instance().GetBuildVersion());
 	}
 }

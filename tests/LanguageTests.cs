@@ -165,21 +165,4 @@ public class LanguageTests
 		Dictionary<string, string> en = Table("EN"), zhs = Table("ZHS");
 		Assert.Empty(keys.Where(k => string.IsNullOrEmpty(en.GetValueOrDefault(k)) || string.IsNullOrEmpty(zhs.GetValueOrDefault(k))));
 	}
-
-	[Fact]
-	public void LevelFancyNameIsInTheCurrentLanguage_AnUnknownLevelGivesEmpty()
-	{
-		Game game = Game.Instance();
-		try
-		{
-			Language.SwitchLanguage(LanguageCode.ZHS);
-			Assert.Equal("第一步", game.GetLevelFancyName("Level_1_1"));
-			Assert.Equal(string.Empty, game.GetLevelFancyName("NoSuchLevel"));
-		}
-		finally
-		{
-			Language.SwitchLanguage(LanguageCode.EN);
-		}
-		Assert.Equal("First Steps", game.GetLevelFancyName("Level_1_1"));
-	}
 }

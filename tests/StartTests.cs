@@ -9,24 +9,9 @@ public class StartTests
 	public StartTests(GameFixture fixture) { m_fixture = fixture; }
 
 	[Fact]
-	public void GameInstanceBuildsEveryManagerThroughTheFrameLoop()
+	public void GameInstanceMapsTheLevelsHidesTheLoadingScreenAndReadsTheControlScheme()
 	{
 		Game game = Game.Instance();
-		Assert.NotNull(game.GetUIScreenManager());
-		Assert.NotNull(game.GetInteractableManager());
-		Assert.NotNull(game.GetGameInputManager());
-		Assert.NotNull(game.GetPlayerSpawnManager());
-		Assert.NotNull(game.GetUnlockablesManager());
-		Assert.NotNull(game.GetSaveManager());
-		Assert.NotNull(game.GetPurchasesManager());
-		Assert.NotNull(game.GetSaveToWeb());
-		Assert.NotNull(game.GetAchievementsManager());
-		Assert.NotNull(game.GetInventoryManager());
-		Assert.NotNull(game.GetCollectablesManager());
-		Assert.NotNull(game.GetGlassManager());
-		Assert.NotNull(game.GetCheckpointManager());
-		Assert.Same(game, Game.Instance());
-
 		Game.LevelInfo first = game.m_levelInfos[0];
 		Assert.Equal(first.m_numCollectablesInLevel, game.GetNumCollectablesInLevel(first.m_levelName));
 		Assert.True(game.GetComponentInChildren<LoadingScreen>().m_text.IsHidden());

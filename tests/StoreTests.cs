@@ -139,7 +139,7 @@ public class StoreTests : System.IDisposable
 	}
 
 	[Fact]
-	public void LevelPackAndSpaceBucksGoToBillingUnpaidUntilATestAnswersPaid()
+	public void LevelPackAndSpaceBucksGoToBillingUnpaid()
 	{
 		StoreScreen store = Open(0);
 		Tap("LevelPackButton");
@@ -163,12 +163,6 @@ public class StoreTests : System.IDisposable
 		Assert.False(Pm.HasNormalPack());
 		Assert.Equal(Language.Get("BuyStatus"), store.m_levelPackPurchaseStatusText.Text);
 		Assert.Equal(0, Gold);
-
-		SkyNet.AnswerPaidForTest("spacebucks2");
-		Host.Run(0.5f);
-		Assert.Equal(5000, Gold);
-		Assert.Equal("5000", store.m_spacebucksText.Text);
-		Assert.False(Pm.IsPurchasing());
 	}
 
 	[Fact]

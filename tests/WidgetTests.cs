@@ -81,6 +81,19 @@ public class WidgetTests
 		Object.Destroy(root);
 	}
 
+	[Fact]
+	public void AClosedDialogForgetsEveryDelegate()
+	{
+		UIScreenManager ui = Game.Instance().GetUIScreenManager();
+		int calls = 0;
+		ui.m_genericDialogScreen.SetCancelButtonDelegate(delegate(int button) { calls++; });
+		ui.PushScreen(ui.m_genericDialogScreen);
+		Program.Run("tap DialogCancelButton");
+		ui.PushScreen(ui.m_genericDialogScreen);
+		Program.Run("tap DialogCancelButton");
+		Assert.Equal(1, calls);
+	}
+
 	static string States(UIButtonGamepadHelper[] helpers)
 	{
 		return string.Join(" ", System.Array.ConvertAll(helpers, delegate(UIButtonGamepadHelper h) { return h.GetComponent<UIButton>().controlState.ToString(); }));

@@ -4,7 +4,7 @@ using UnityEngine;
 
 public struct POINTER_INFO
 {
-	public enum INPUT_EVENT { NO_CHANGE, PRESS, RELEASE, TAP, MOVE, DRAG, RELEASE_OFF }
+	public enum INPUT_EVENT { TAP }
 
 	public INPUT_EVENT evt;
 }
@@ -38,7 +38,7 @@ public class SimpleSprite : SpriteRoot { }
 
 public class UIButton : SpriteRoot
 {
-	public enum CONTROL_STATE { NORMAL, OVER, ACTIVE, DISABLED }
+	public enum CONTROL_STATE { NORMAL, OVER, ACTIVE }
 
 	public bool controlIsEnabled = true;
 	public MonoBehaviour scriptWithMethodToInvoke;
@@ -49,29 +49,17 @@ public class UIButton : SpriteRoot
 
 	public void SetControlState(CONTROL_STATE s) { m_controlState = s; }
 
-	/// <summary>A TAP on a shown, enabled button of an active object invokes the wired method; PRESS holds it, RELEASE lets go.</summary>
+	/// <summary>A TAP on a shown, enabled button of an active object invokes the wired method.</summary>
 	public void OnInput(ref POINTER_INFO ptr)
 	{
 		if (!controlIsEnabled || IsHidden() || !gameObject.active)
 		{
 			return;
 		}
-		switch (ptr.evt)
+		m_controlState = CONTROL_STATE.NORMAL;
+		if (scriptWithMethodToInvoke != null && !string.IsNullOrEmpty(methodToInvoke) && !Host.Call(scriptWithMethodToInvoke, methodToInvoke, null))
 		{
-			case POINTER_INFO.INPUT_EVENT.PRESS:
-				m_controlState = CONTROL_STATE.ACTIVE;
-				break;
-			case POINTER_INFO.INPUT_EVENT.RELEASE:
-			case POINTER_INFO.INPUT_EVENT.RELEASE_OFF:
-				m_controlState = CONTROL_STATE.NORMAL;
-				break;
-			case POINTER_INFO.INPUT_EVENT.TAP:
-				m_controlState = CONTROL_STATE.NORMAL;
-				if (scriptWithMethodToInvoke != null && !string.IsNullOrEmpty(methodToInvoke) && !Host.Call(scriptWithMethodToInvoke, methodToInvoke, null))
-				{
-					Debug.LogError("UIButton " + name + ": no method " + methodToInvoke + " on " + scriptWithMethodToInvoke.GetType().Name);
-				}
-				break;
+			Debug.LogError("UIButton " + name + ": no method " + methodToInvoke + " on " + scriptWithMethodToInvoke.GetType().Name);
 		}
 	}
 }

@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.Logging;
@@ -38,15 +37,15 @@ public class SaveGameServer
 	}
 
 	/// <summary>
-	/// Listens on 127.0.0.1 and returns the bound port; port 0 picks a free one. Any host and path
-	/// is answered, so requests sent through a proxy setting reach it.
+	/// Listens on a free port of 127.0.0.1 and returns it. Any host and path is answered, so
+	/// requests sent through a proxy setting reach it.
 	/// </summary>
-	public int Start(int port = 0)
+	public int Start()
 	{
 		WebApplicationBuilder builder = WebApplication.CreateSlimBuilder();
 		builder.Logging.ClearProviders();
 		m_app = builder.Build();
-		m_app.Urls.Add("http://127.0.0.1:" + port);
+		m_app.Urls.Add("http://127.0.0.1:0");
 		m_app.Run(async context =>
 		{
 			string d = context.Request.HasFormContentType ? (string)(await context.Request.ReadFormAsync())["d"] : null;
@@ -122,33 +121,5 @@ public class SaveGameServer
 			lines.Add(save.Key + "," + save.Value);
 		}
 		File.WriteAllLines(m_dataFile, lines);
-	}
-}
-
-/// <summary>
-/// Runs the server until killed: --port N (0 or none: a free one), --data FILE (none: in memory).
-/// </summary>
-internal static class Program
-{
-	private static void Main(string[] args)
-	{
-		int port = 0;
-		string dataFile = null;
-		for (int i = 0; i + 1 < args.Length; i += 2)
-		{
-			if (args[i] == "--port")
-			{
-				port = int.Parse(args[i + 1]);
-			}
-			else if (args[i] == "--data")
-			{
-				dataFile = args[i + 1];
-			}
-		}
-
-		SaveGameServer server = new SaveGameServer(dataFile);
-		port = server.Start(port);
-		Console.WriteLine("SaveGameServer listening on 127.0.0.1:" + port);
-		Thread.Sleep(Timeout.Infinite);
 	}
 }

@@ -1,4 +1,4 @@
-// Stand-in for the DreamSky SDK: advertisements, mall, dashboard and billing. Each call prints what a player would have seen; billing answers unpaid (only a test's own AnswerPaidForTest call answers paid).
+// Stand-in for the DreamSky SDK: advertisements, mall, dashboard and billing. Each call prints what a player would have seen; billing answers unpaid.
 using UnityEngine;
 
 /// <summary>
@@ -47,16 +47,6 @@ public static class SkyNet
 	public static bool IsEnabled()
 	{
 		return true;
-	}
-
-	/// <summary>
-	/// For tests only: answers a purchase as paid the way the native side would, to the object
-	/// named TJVirtualGoodsStoreManager.
-	/// </summary>
-	public static void AnswerPaidForTest(string productId)
-	{
-		Debug.Log("SkyNet: purchase of " + productId + " paid");
-		GameObject.Find("TJVirtualGoodsStoreManager").SendMessage("purchaseSucceeded", productId);
 	}
 }
 

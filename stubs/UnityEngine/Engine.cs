@@ -108,14 +108,13 @@ namespace UnityEngine
 		}
 	}
 
-	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+	public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork }
 
 	public static class Application
 	{
 		public static bool isPlaying { get { return true; } }
 		public static bool isEditor { get { return false; } }
 		public static bool isLoadingLevel { get; internal set; }
-		public static int loadedLevel { get; internal set; }
 		public static string loadedLevelName { get; internal set; }
 		/// <summary>Settable by the host (stand-in).</summary>
 		public static NetworkReachability internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
@@ -192,10 +191,9 @@ namespace UnityEngine
 	/// Posts the form for real with HttpClient, through the process's default proxy, and waits for
 	/// the answer, so isDone is true once constructed.
 	/// </summary>
-	public sealed class WWW : IDisposable
+	public sealed class WWW
 	{
 		public string text { get; private set; }
-		public string error { get; private set; }
 		public bool isDone { get { return true; } }
 
 		public WWW(string url, WWWForm form)
@@ -208,18 +206,12 @@ namespace UnityEngine
 					client.Timeout = TimeSpan.FromSeconds(10);
 					HttpResponseMessage response = client.PostAsync(url, new FormUrlEncodedContent(form.m_fields)).GetAwaiter().GetResult();
 					text = response.Content.ReadAsStringAsync().GetAwaiter().GetResult();
-					if (!response.IsSuccessStatusCode)
-					{
-						error = (int)response.StatusCode + " " + response.ReasonPhrase;
-					}
 				}
 			}
-			catch (Exception e)
+			catch (Exception)
 			{
-				error = e.Message;
+				// No answer (no server, a timeout): text stays empty.
 			}
 		}
-
-		public void Dispose() { }
 	}
 }

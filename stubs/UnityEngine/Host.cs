@@ -121,7 +121,6 @@ namespace UnityEngine
 				Clone(root, false);
 			}
 			Application.isLoadingLevel = false;
-			Application.loadedLevel = index;
 			Application.loadedLevelName = name;
 			if (sendLoaded)
 			{

@@ -1,19 +1,11 @@
 // Stand-in for the Unity engine's input (UnityEngine): the read API the scripts call, plus
-// stand-in-only setters for the host. One-frame "down" and "up" states clear after each frame.
+// stand-in-only setters for the host. One-frame "down" and "up" states clear after each frame; a
+// one-frame press is up the frame after.
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum KeyCode
-	{
-		None, Backspace, Tab, Return, Escape, Space, Pause, Delete,
-		UpArrow, DownArrow, RightArrow, LeftArrow,
-		A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-		Alpha0, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-		Menu, Mouse0, Mouse1, Mouse2,
-		JoystickButton0, JoystickButton1, JoystickButton2, JoystickButton3, JoystickButton4,
-		JoystickButton5, JoystickButton6, JoystickButton7, JoystickButton8, JoystickButton9,
-	}
+	public enum KeyCode { Return, Escape, Pause, JoystickButton3 }
 
 	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 
@@ -30,7 +22,6 @@ namespace UnityEngine
 	public struct AccelerationEvent
 	{
 		public Vector3 acceleration { get; set; }
-		public float deltaTime { get; set; }
 	}
 
 	public static class Input
@@ -55,12 +46,8 @@ namespace UnityEngine
 			return n.StartsWith("JoystickButton") ? "joystick button " + n.Substring(14) : n.ToLowerInvariant();
 		}
 
-		public static bool GetKey(KeyCode key) { return GetKey(KeyName(key)); }
 		public static bool GetKeyDown(KeyCode key) { return GetKeyDown(KeyName(key)); }
-		public static bool GetKeyUp(KeyCode key) { return GetKeyUp(KeyName(key)); }
-		public static bool GetKey(string name) { return s_held.Contains("key:" + name); }
 		public static bool GetKeyDown(string name) { return s_down.Contains("key:" + name); }
-		public static bool GetKeyUp(string name) { return s_up.Contains("key:" + name); }
 		public static bool GetButton(string name) { return s_held.Contains("btn:" + name); }
 		public static bool GetButtonDown(string name) { return s_down.Contains("btn:" + name); }
 		public static bool GetButtonUp(string name) { return s_up.Contains("btn:" + name); }
@@ -82,8 +69,6 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>Stand-in: holds or releases a key.</summary>
-		public static void SetKey(KeyCode key, bool held) { Set("key:" + KeyName(key), held); }
 		/// <summary>Stand-in: the key goes down for this frame only.</summary>
 		public static void PressKey(KeyCode key) { Set("key:" + KeyName(key), true); s_once.Add("key:" + KeyName(key)); }
 		/// <summary>Stand-in: holds or releases a named button ("Jump", "Fire1", "Button 0").</summary>
@@ -113,6 +98,7 @@ namespace UnityEngine
 			foreach (string id in s_once)
 			{
 				s_held.Remove(id);
+				s_up.Add(id);
 			}
 			s_once.Clear();
 			for (int i = 0; i < 3; i++)
