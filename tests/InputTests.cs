@@ -35,6 +35,7 @@ public class InputTests
 		tilt.acceleration = Vector3.down;
 		Input.SetAxis("Horizontal", 1f);
 		Input.SetButton("Jump", true);
+		Input.PressButton("Inertia");
 		Input.SetTouches(touch);
 		Input.SetAcceleration(Vector3.left);
 		Input.SetAccelerationEvents(tilt);
@@ -60,6 +61,8 @@ public class InputTests
 		Assert.Equal(-1f, play.GetAxis(GameInputManager.eAxisType.Horizontal));
 		Assert.False(play.GetButton(GameInputManager.eButtonType.Jump));
 		Assert.True(play.GetButton(GameInputManager.eButtonType.Inertia));
+		// A one-frame press is released the frame after.
+		Assert.True(play.GetButtonUp(GameInputManager.eButtonType.Inertia));
 		Assert.Same(play, lateRec.m_play);
 
 		int[] schemes = ui.m_gameScreen.m_tiltControlSchemes;
