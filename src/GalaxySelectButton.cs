@@ -59,13 +59,21 @@ public class GalaxySelectButton
 		m_scaleUpTime = scaleUpTime;
 		m_fadeUpTime = fadeUpTime;
 
-		float percent = 1.0f;
-		int range = scrapToUnlock - activeGalaxyScrapToUnlock;
+		m_meter.SetStats( meterStartColor, meterEndColor, colorBehavior, 0.0f, ScrapProgress( scrapCount, scrapToUnlock, activeGalaxyScrapToUnlock ), meterFillUpTime, meterFadeUpTime, meterFadeDownTime );
+	}
+
+	/// <summary>
+	/// The share of the way from the previous unlock cost to this one that the scrap count covers;
+	/// full when there is no way to go.
+	/// </summary>
+	public static float ScrapProgress( int scrapCount, int scrapToUnlock, int prevScrapToUnlock )
+	{
+		int range = scrapToUnlock - prevScrapToUnlock;
 		if ( range > 0 )
 		{
-			percent = Mathf.Clamp01( (float)( scrapCount - activeGalaxyScrapToUnlock ) / range );
+			return Mathf.Clamp01( (float)( scrapCount - prevScrapToUnlock ) / range );
 		}
-		m_meter.SetStats( meterStartColor, meterEndColor, colorBehavior, 0.0f, percent, meterFillUpTime, meterFadeUpTime, meterFadeDownTime );
+		return 1.0f;
 	}
 
 	public void SetState( State destState )
@@ -125,15 +133,20 @@ public class GalaxySelectButton
 		}
 	}
 
-	// Applies the scale and alpha for the time appeared so far; true once both are complete.
 	bool ShowAppearProgress()
 	{
-		float scale = ( m_scaleUpTime <= 0.0f ) ? 1.0f : Mathf.Clamp01( m_appearTimer / m_scaleUpTime );
-		float alpha = ( m_fadeUpTime <= 0.0f ) ? 1.0f : Mathf.Clamp01( m_appearTimer / m_fadeUpTime );
+		return ShowAppearProgress( m_parentObj, m_nameText, m_origScale, m_appearTimer, m_scaleUpTime, m_fadeUpTime );
+	}
 
-		m_parentObj.transform.localScale = m_origScale * scale;
-		UIUtils.SetAlpha( m_parentObj, alpha );
-		UIUtils.SetAlpha( m_nameText, alpha );
+	// Applies the scale and alpha for the time appeared so far; true once both are complete.
+	public static bool ShowAppearProgress( SpriteRoot button, SpriteText nameText, Vector3 origScale, float timer, float scaleUpTime, float fadeUpTime )
+	{
+		float scale = ( scaleUpTime <= 0.0f ) ? 1.0f : Mathf.Clamp01( timer / scaleUpTime );
+		float alpha = ( fadeUpTime <= 0.0f ) ? 1.0f : Mathf.Clamp01( timer / fadeUpTime );
+
+		button.transform.localScale = origScale * scale;
+		UIUtils.SetAlpha( button, alpha );
+		UIUtils.SetAlpha( nameText, alpha );
 
 		return scale >= 1.0f && alpha >= 1.0f;
 	}

@@ -62,13 +62,7 @@ public class StarSelectButton
 		m_fadeUpTime = fadeUpTime;
 		m_delay = delay;
 
-		float percent = 1.0f;
-		int range = scrapToUnlock - parentGalaxyScrapToUnlock;
-		if ( range > 0 )
-		{
-			percent = Mathf.Clamp01( (float)( scrapCount - parentGalaxyScrapToUnlock ) / range );
-		}
-		m_meter.SetStats( meterStartColor, meterEndColor, colorBehavior, 0.0f, percent, meterFillUpTime, meterFadeUpTime, meterFadeDownTime );
+		m_meter.SetStats( meterStartColor, meterEndColor, colorBehavior, 0.0f, GalaxySelectButton.ScrapProgress( scrapCount, scrapToUnlock, parentGalaxyScrapToUnlock ), meterFillUpTime, meterFadeUpTime, meterFadeDownTime );
 	}
 
 	public void SetState( State destState )
@@ -162,16 +156,8 @@ public class StarSelectButton
 		}
 	}
 
-	// Applies the scale and alpha for the time appeared so far; true once both are complete.
 	bool ShowAppearProgress()
 	{
-		float scale = ( m_scaleUpTime <= 0.0f ) ? 1.0f : Mathf.Clamp01( m_timer / m_scaleUpTime );
-		float alpha = ( m_fadeUpTime <= 0.0f ) ? 1.0f : Mathf.Clamp01( m_timer / m_fadeUpTime );
-
-		m_button.transform.localScale = m_origScale * scale;
-		UIUtils.SetAlpha( m_button, alpha );
-		UIUtils.SetAlpha( m_nameText, alpha );
-
-		return scale >= 1.0f && alpha >= 1.0f;
+		return GalaxySelectButton.ShowAppearProgress( m_button, m_nameText, m_origScale, m_timer, m_scaleUpTime, m_fadeUpTime );
 	}
 }
