@@ -144,7 +144,7 @@ public class Game : MonoBehaviour
             // The map is built from the inspector array; Dictionary.Add throws if two entries
             // share a level name.
             m_instance.m_levelNameToLevelInfo = new Dictionary<string, LevelInfoForMap>();
-            // Entries added later by SetNumCollectablesInLevel are not copied into this map.
+            // SetNumCollectablesInLevel keeps this map in step with the array afterwards.
             foreach(LevelInfo levelInfo in m_instance.m_levelInfos)
             {
                 LevelInfoForMap info = new LevelInfoForMap();
@@ -326,6 +326,8 @@ public class Game : MonoBehaviour
             {
                 m_levelInfos[i].m_numCollectablesInLevel = numCollectables;
                 m_levelInfos[i].m_valueOfCollectablesInLevel = valueOfCollectables;
+                m_levelNameToLevelInfo[levelName].m_numCollectablesInLevel = numCollectables;
+                m_levelNameToLevelInfo[levelName].m_valueOfCollectablesInLevel = valueOfCollectables;
                 return;
             }
         }
@@ -340,6 +342,10 @@ public class Game : MonoBehaviour
         newLevelInfo.m_numCollectablesInLevel = numCollectables;
         newLevelInfo.m_valueOfCollectablesInLevel = valueOfCollectables;
         m_levelInfos[m_levelInfos.Length - 1] = newLevelInfo;
+        LevelInfoForMap newInfo = new LevelInfoForMap();
+        newInfo.m_numCollectablesInLevel = numCollectables;
+        newInfo.m_valueOfCollectablesInLevel = valueOfCollectables;
+        m_levelNameToLevelInfo.Add(levelName, newInfo);
     }
     
     /// <summary>
@@ -622,13 +628,12 @@ public class Game : MonoBehaviour
 
     public static void BroadcastMessageToAll(string funcName, object funcParam)
     {
-        // Every GameObject in the scene is searched, and BroadcastMessage also reaches children,
-        // so nested objects can receive the message more than once.
+        // Every GameObject in the scene is searched, so each one is sent the message once.
         GameObject[] gos = Object.FindObjectsOfType(typeof(GameObject)) as GameObject[];
         foreach(GameObject go in gos)
         {
             // Objects without a handler for the message are skipped without error.
-            go.BroadcastMessage(funcName, funcParam, SendMessageOptions.DontRequireReceiver);
+            go.SendMessage(funcName, funcParam, SendMessageOptions.DontRequireReceiver);
         }
     }
     

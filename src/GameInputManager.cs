@@ -435,8 +435,8 @@ public class GameInputManager
 	
 	private void SendInputToListeners()
 	{
-		// proccess the game object messages
-		foreach (GameInputListener listener in m_inputListeners)
+		// proccess the game object messages; a copy, since a handler may unregister a listener
+		foreach (GameInputListener listener in m_inputListeners.ToArray())
 		{
 			listener.m_gameObject.BroadcastMessage(listener.m_function, m_inputState[(int)listener.m_context], 
 				SendMessageOptions.DontRequireReceiver);

@@ -191,11 +191,12 @@ public class Interactables
         if (Input.GetMouseButtonUp(0))
         {
             newTouchState.mState = TouchState.eTouchState.End;
+            newTouchState.mPosition = Input.mousePosition;
             mMouseActive = false;
         }
 
         // Overrides the End set just above only while the button is still held; after a release it
-        // stays End with no position.
+        // stays End at the release position.
         if (mMouseActive)
         {
             newTouchState.mState = TouchState.eTouchState.Begin;
@@ -219,9 +220,9 @@ public class Interactables
                 Touch touch = Input.GetTouch(k);
                 newTouchState.mPosition = touch.position;
 
-                // Moved or stationary touches stay Off, so only the Began frame hits an object,
-                // and a held finger aborts on the next frame.
-                if (touch.phase == TouchPhase.Began)
+                // A held finger (moved or stationary) counts as Begin, like a held mouse button,
+                // so it keeps hit-testing until it ends.
+                if (touch.phase == TouchPhase.Began || touch.phase == TouchPhase.Moved || touch.phase == TouchPhase.Stationary)
                 {
                     newTouchState.mState = TouchState.eTouchState.Begin;
                 }

@@ -112,9 +112,9 @@ public class InventoryItem
     // We need to be able to put our inventory into the cloud without depending on the various js serialization hacks
     public override string ToString()
     {
-        // Fields are joined with '-', so the timestamp must contain no '-'; it uses the current
-        // culture, not the en-US format used for PlayerPrefs.
-        return m_itemType.ToString() + "-" + m_count.ToString() + "-" + m_timeStamp.ToString();
+        // Fields are joined with '-', so the timestamp must contain no '-'; it uses the invariant
+        // culture on every device, not the en-US format used for PlayerPrefs.
+        return m_itemType.ToString() + "-" + m_count.ToString() + "-" + m_timeStamp.ToString( CultureInfo.InvariantCulture );
     }
 
     public void Deserialize( string s )
@@ -133,7 +133,7 @@ public class InventoryItem
         // throw on conversion.
         uint count = System.Convert.ToUInt32( sArray[1] );
         m_count = System.Convert.ToInt32( count );
-        m_timeStamp = System.Convert.ToDateTime( sArray[2] );
+        m_timeStamp = System.Convert.ToDateTime( sArray[2], CultureInfo.InvariantCulture );
     }
 
     private const string kInventoryItemType = "ItemType";

@@ -61,7 +61,7 @@ public class SaveManager
     {
         PurchaseManager purchaseManager = Game.Instance().GetPurchasesManager();
         int audioMuted = PlayerPrefs.GetInt("AudioMuted");
-        int controlSchemeCache = PlayerPrefs.GetInt("ControlScheme");
+        int controlSchemeCache = PlayerPrefs.GetInt("ControlScheme", -1);
         
         PlayerPrefs.DeleteAll();
 

@@ -27,18 +27,18 @@ public class SaveToWeb : MonoBehaviour
         m_AppId = GetApplicationId();
         m_Udid = GetDeviceId();
 
+		if (Game.DeveloperFeaturesEnabled())
+        {
+            Debug.Log("SaveToWeb - development build detected!");
+			LorleTecSaveGameUrl = "http://dev-machine.studio.example/savegames.php";
+        }
+
         // The game has never saved inventory information, which means this
         //  install is either brand new, or stopped saving long enough to be wiped
         //  by RAVM.
 		if (PlayerPrefs.GetInt("SavedInventory", 0) == 0)
         {
             RemoteRestore();
-        }
-
-		if (Game.DeveloperFeaturesEnabled())
-        {
-            Debug.Log("SaveToWeb - development build detected!");
-			LorleTecSaveGameUrl = "http://dev-machine.studio.example/savegames.php";
         }
     }
 
@@ -92,7 +92,7 @@ public class SaveToWeb : MonoBehaviour
                 }
 
                 playerMetrics += name + ",";
-                playerMetrics += PlayerPrefs.GetFloat(level.m_levelName + "BestTime") + ",";
+                playerMetrics += PlayerPrefs.GetFloat(level.m_levelName + "BestTime").ToString(System.Globalization.CultureInfo.InvariantCulture) + ",";
                 playerMetrics += PlayerPrefs.GetInt(level.m_levelName + "TimeStar") + ",";
                 playerMetrics += PlayerPrefs.GetInt(level.m_levelName + "BestScore") + ",";
                 playerMetrics += PlayerPrefs.GetInt(level.m_levelName + "CollectablesStar") + "&";
@@ -159,10 +159,14 @@ public class SaveToWeb : MonoBehaviour
                 {
                     m_SaveGameData = m_WWW.text;
                     Debug.Log("SaveToWeb Save data: " + m_SaveGameData);
-                    ProcessSaveGame();
+                    bool restored = ProcessSaveGame();
                     m_SaveGameData = string.Empty;
                     m_State = eSaveToWebState.Idle;
-                    PlayerPrefs.SetInt("SavedInventory", 1);
+                    // A restore that brought nothing back is tried again at the next start.
+                    if (restored)
+                    {
+                        PlayerPrefs.SetInt("SavedInventory", 1);
+                    }
                     PlayerPrefs.Save();
                     Game.Instance().GetPurchasesManager().Init(Game.Instance().GetIsLiteVersion(), Game.Instance().GetIsAmazonVersion(), Game.Instance().GetIsDreamSkyVersion());
                     Debug.Log("SaveToWeb completed restoring save game from LorleTec.");
@@ -201,14 +205,14 @@ public class SaveToWeb : MonoBehaviour
         }
     }
 
-    private void ProcessSaveGame()
+    private bool ProcessSaveGame()
     {
         string key = "savegame=";
         int start = m_SaveGameData.IndexOf(key);
         if (start == -1)
         {
             Debug.Log("SaveToWeb detected malformed save game data, no header.");
-            return;
+            return false;
         }
         string saveGameData = m_SaveGameData.Substring(start + key.Length);
         Debug.Log("SaveToWeb detects save game data as " + saveGameData);
@@ -241,6 +245,7 @@ public class SaveToWeb : MonoBehaviour
 
                     Game.Instance().GetInventoryManager().Deserialize(consumabledata);
                     Debug.Log("Consumable serialized " + consumabledata);
+                    return true;
                 }
                 else
                 {
@@ -253,6 +258,7 @@ public class SaveToWeb : MonoBehaviour
                 Debug.LogError("SaveToWeb.restoreCompletedTransactions detected error in savegame data");
             }
         }
+        return false;
     }
 
     private void SendToLorleTec(string postData)

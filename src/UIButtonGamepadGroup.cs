@@ -89,7 +89,7 @@ public class UIButtonGamepadGroup : MonoBehaviour
 			}
 		}
 		
-		cooldownTime = Time.time + 0.5f;
+		cooldownTime = Time.time + 0.25f;
 	}
 	
 	

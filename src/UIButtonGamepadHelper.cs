@@ -292,7 +292,7 @@ public class UIButtonGamepadHelper : MonoBehaviour
                             anchor = new Vector3( linkedButton.width * 0.5f, -linkedButton.height * 0.5f );
                             break;
                         case SpriteRoot.ANCHOR_METHOD.UPPER_CENTER:
-                            anchor = new Vector3( 0, linkedButton.height * 0.5f );
+                            anchor = new Vector3( 0, -linkedButton.height * 0.5f );
                             break;
                         case SpriteRoot.ANCHOR_METHOD.UPPER_RIGHT:
                             anchor = new Vector3(-linkedButton.width * 0.5f, -linkedButton.height * 0.5f);
@@ -309,7 +309,7 @@ public class UIButtonGamepadHelper : MonoBehaviour
                             anchor = new Vector3(linkedButton.width * 0.5f, linkedButton.height * 0.5f);
                             break;
                         case SpriteRoot.ANCHOR_METHOD.BOTTOM_CENTER:
-                            anchor = new Vector3(0, -linkedButton.height * 0.5f );
+                            anchor = new Vector3(0, linkedButton.height * 0.5f );
                             break;
                         case SpriteRoot.ANCHOR_METHOD.BOTTOM_RIGHT:
                             anchor = new Vector3(-linkedButton.width * 0.5f, linkedButton.height * 0.5f );
@@ -324,7 +324,7 @@ public class UIButtonGamepadHelper : MonoBehaviour
                         sprite.SetSize(sprite.width * iconScale, sprite.height * iconScale);
                         // offsetWidth is half the icon's width, used to inset it on both axes; a
                         // 32 wide icon at scale 1 is inset by 16 from the corners.
-                        offsetWidth = sprite.width * 0.5f * iconScale;
+                        offsetWidth = sprite.width * 0.5f;
                     }
 
                     switch (this.contextPosition)

@@ -109,12 +109,13 @@ public class UIMeter
 		case State.FillingUp:
 		{
 			m_meterSprite.Hide( false );
-			// A zero or negative fill time jumps straight to the target with no animation. In that
-			// case the meter stays in FillingUp, and OnUpdate then divides a zero timer by zero.
+			// A zero or negative fill time jumps straight to the target with no animation and
+			// settles in Idle, avoiding a division by zero in OnUpdate.
 			if ( m_fullFillTime <= 0.0f )
 			{
 				m_percentShown = m_percentFull;
 				UpdatePercentShown();
+				SetState( State.Idle );
 			}
 			else
 			{

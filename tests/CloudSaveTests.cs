@@ -42,7 +42,7 @@ public class CloudSaveTests
 			string items = inventory.ToString();
 			Program.Run("remotesave");
 			Assert.Equal("savegame=2|eNormalPack-0-eInfernoPack-1-eOuterRimPack-1-eNormalAndInferno-0-|" + items +
-				"|Lvl=2," + 42.5f + ",1,900,1&Lvl=8H,0,0,0,0&KIA=7&Lang=ZHS", Kept());
+				"|Lvl=2,42.5,1,900,1&Lvl=8H,0,0,0,0&KIA=7&Lang=ZHS", Kept());
 
 			NoChunks();
 			inventory.RemoveItem(Magnet, magnets);
@@ -99,7 +99,7 @@ public class CloudSaveTests
 			web.RemoteRestore();
 			Host.Run(0.2f);
 			Assert.False(Game.Instance().GetPurchasesManager().HasInfernoPack());
-			Assert.Equal(1, PlayerPrefs.GetInt("SavedInventory"));
+			Assert.Equal(0, PlayerPrefs.GetInt("SavedInventory")); // tried again at the next start
 
 			empty.Stop(); // the proxy now points at a closed local port
 			web.RemoteSave();

@@ -65,6 +65,15 @@ public class InputTests
 		Assert.True(play.GetButtonUp(GameInputManager.eButtonType.Inertia));
 		Assert.Same(play, lateRec.m_play);
 
+		// A handler that turns its listener off mid-dispatch: the dispatch goes on, with no error.
+		GameInputListener quitter = TestLevels.Listener(null, null, true);
+		quitter.m_gameObject = quitter.gameObject;
+		quitter.gameObject.AddComponent<Recorder>().m_offOnInput = true;
+		Host.LastException = null;
+		Frame();
+		Assert.False(quitter.gameObject.active);
+		Assert.Null(Host.LastException);
+
 		int[] schemes = ui.m_gameScreen.m_tiltControlSchemes;
 		ui.m_gameScreen.m_tiltControlSchemes = new int[] { 4 };
 		game.SetCurrentControlScheme(4);
@@ -81,6 +90,7 @@ public class InputTests
 		Input.SetAcceleration(Vector3.zero);
 		Input.SetAccelerationEvents();
 		Object.Destroy(late.gameObject);
+		Object.Destroy(quitter.gameObject);
 		TestLevels.Leave();
 	}
 
@@ -94,20 +104,30 @@ public class InputTests
 		touch.phase = TouchPhase.Began;
 		Input.SetTouches(touch);
 		Frame();
+		// A finger held still stays on the interactable until it lifts.
+		touch.phase = TouchPhase.Stationary;
+		Input.SetTouches(touch);
+		Frame();
+		Assert.Equal(new string[] { "Back:On" }, rec.m_log.FindAll(delegate(string s) { return s.Contains(":"); }));
 		touch.phase = TouchPhase.Ended;
 		Input.SetTouches(touch);
 		Frame();
 		Input.SetTouches();
 		Frame();
-		// A click that drags off the collider aborts.
+		// A click released over the collider ends; one that drags off the collider aborts.
 		Input.SetMousePosition(centre);
+		Input.SetMouseButton(0, true);
+		Frame();
+		Input.SetMouseButton(0, false);
+		Frame();
 		Input.SetMouseButton(0, true);
 		Frame();
 		Input.SetMousePosition(Vector3.zero);
 		Frame();
 		Input.SetMouseButton(0, false);
 		Frame();
-		Assert.Equal(new string[] { "Back:On", "Back:Off", "Back:On", "Back:Off" }, rec.m_log.FindAll(delegate(string s) { return s.Contains(":"); }));
+		Assert.Equal(new string[] { "Back:On", "Back:Off", "Back:On", "Back:Off", "Back:On", "Back:Off" }, rec.m_log.FindAll(delegate(string s) { return s.Contains(":"); }));
+		Assert.Equal(new string[] { "end", "end", "abort" }, GameObject.Find("Back").GetComponent<EndingInteractable>().m_endings);
 		TestLevels.Leave();
 	}
 

@@ -8,6 +8,7 @@ public class Recorder : MonoBehaviour
 {
 	public List<string> m_log = new List<string>();
 	public GameInputManager.cInputState m_menu, m_play;
+	public bool m_offOnInput;
 
 	void LevelExit() { m_log.Add("LevelExit"); }
 	void OnLevelStart(int level) { m_log.Add("OnLevelStart"); }
@@ -17,8 +18,16 @@ public class Recorder : MonoBehaviour
 		m_log.Add(change.m_sender.name + ":" + change.m_destState);
 	}
 	void OnMenuInput(GameInputManager.cInputState s) { m_menu = s; }
-	void OnPlayInput(GameInputManager.cInputState s) { m_play = s; }
+	void OnPlayInput(GameInputManager.cInputState s) { m_play = s; if (m_offOnInput) { gameObject.active = false; } }
 	void Tapped() { m_log.Add("tap"); }
+}
+
+/// <summary>An interactable that records whether each touch on it ended or was aborted.</summary>
+public class EndingInteractable : Interactable
+{
+	public List<string> m_endings = new List<string>();
+	public override void OnTouchEnd(Vector2 pos) { m_endings.Add("end"); base.OnTouchEnd(pos); }
+	public override void OnTouchAbort() { m_endings.Add("abort"); base.OnTouchAbort(); }
 }
 
 /// <summary>Levels registered as the Player does: "TestLevel" wants a player, "QuietLevel" none.</summary>
@@ -46,7 +55,7 @@ public static class TestLevels
 			GameObject go = Scenes.Obj(item, root.transform);
 			go.transform.position = new Vector3(0f, 0f, item == "Back" ? 5f : 0f);
 			go.AddComponent<BoxCollider>();
-			go.AddComponent<Interactable>().m_stateChangeListeners = new GameObject[] { rec };
+			go.AddComponent<EndingInteractable>().m_stateChangeListeners = new GameObject[] { rec };
 		}
 		Listener(root.transform, rec, false);
 		Listener(root.transform, rec, true);
@@ -120,7 +129,7 @@ public class LevelFlowTests
 		Assert.False(loading.m_text.IsHidden());
 		Host.RunFrame(Host.FrameTime);
 		Assert.True(loading.m_text.IsHidden());
-		Assert.Contains("OnLevelStart", first.m_log);
+		Assert.Equal(new string[] { "OnLevelStart" }, first.m_log); // once, though nested under the level
 
 		HermesController player = (HermesController)game.GetPlayerController();
 		Transform spawn = LevelAttributes.Instance().m_defaultSpawnPoint;
@@ -156,13 +165,14 @@ public class LevelFlowTests
 		game.SetNumCollectablesInLevel(first.m_levelName, 99, 98);
 		Assert.Equal(infos.Length, game.m_levelInfos.Length);
 		Assert.Equal(new int[] { 99, 98 }, new int[] { first.m_numCollectablesInLevel, first.m_valueOfCollectablesInLevel });
+		Assert.Equal(new int[] { 99, 98 }, new int[] { game.GetNumCollectablesInLevel(first.m_levelName), game.GetValueOfCollectablesInLevel(first.m_levelName) });
 		game.SetNumCollectablesInLevel("NewLevel", 3, 4);
+		Assert.Equal(new int[] { 3, 4 }, new int[] { game.GetNumCollectablesInLevel("NewLevel"), game.GetValueOfCollectablesInLevel("NewLevel") });
 		Assert.Equal(infos.Length + 1, game.m_levelInfos.Length);
 		Assert.True(game.HasLevelInfo("NewLevel") && game.HasLevelInfo(first.m_levelName));
 		Assert.False(game.HasLevelInfo("Nowhere"));
 		game.m_levelInfos = infos;
-		first.m_numCollectablesInLevel = num;
-		first.m_valueOfCollectablesInLevel = value;
+		game.SetNumCollectablesInLevel(first.m_levelName, num, value);
 
 		Assert.Throws<KeyNotFoundException>(delegate { game.GetNumCollectablesInLevel("Nowhere"); });
 		Assert.Equal(0, game.GetValueOfCollectablesInLevel("Nowhere"));
@@ -202,10 +212,19 @@ public class LevelFlowTests
 		Assert.Equal(7, loaded.GetItemCount(InventoryItem.EItemType.Magnet));
 		Assert.Equal(1, loaded.GetItemCount(InventoryItem.EItemType.ScrapMultiplier));
 
-		InventoryManager copy = new InventoryManager();
-		copy.Deserialize(loaded.ToString());
-		Assert.Equal(loaded.ToString(), copy.ToString());
-		Assert.Equal(7, copy.GetItemCount(InventoryItem.EItemType.Magnet));
+		// A cloud inventory reads back whatever the cultures of the writing and reading devices.
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		foreach (string writer in new string[] { "nl-NL", "en-US" })
+		{
+			CultureInfo.CurrentCulture = new CultureInfo(writer);
+			string saved = loaded.ToString();
+			CultureInfo.CurrentCulture = new CultureInfo("en-GB");
+			InventoryManager copy = new InventoryManager();
+			copy.Deserialize(saved);
+			Assert.Equal(loaded.ToString(), copy.ToString());
+			Assert.Equal(7, copy.GetItemCount(InventoryItem.EItemType.Magnet));
+		}
+		CultureInfo.CurrentCulture = culture;
 		Game.Instance().GetInventoryManager().SaveToPlayerPrefs();
 	}
 

@@ -37,6 +37,15 @@ public class WidgetTests
 		Assert.Equal(Color.red, meter.m_meterSprite.color);
 		meter.OnUpdate(0.5f);
 		Assert.Equal(Color.green, meter.m_meterSprite.color);
+
+		// No fill or fade time, on a meter that never filled over time: straight to the target.
+		UIMeter instant = Scenes.Meter("Instant", root.transform);
+		instant.SetStats(Color.red, Color.green, UIMeter.ColorBehavior.LerpColorToFull, 0.2f, 0.8f, 0f, 0f, 0f);
+		instant.SetState(UIMeter.State.Hidden);
+		instant.SetState(UIMeter.State.FadingIn);
+		instant.OnUpdate(0.1f);
+		Assert.Equal(80f, instant.m_meterSprite.width, 3);
+		Assert.Equal(UIMeter.State.Idle, instant.GetState());
 		Object.Destroy(root);
 	}
 
