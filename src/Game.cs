@@ -601,7 +601,7 @@ public class Game : MonoBehaviour
     }
     public bool GetIsDreamSkyVersion()
     {
-        return m_version.m_isQuaveLorBuild;
+        return m_version.m_isDreamSkyBuild;
     }
 
     public string GetBundleIdentifier()

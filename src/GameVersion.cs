@@ -14,7 +14,7 @@ public class GameVersion
 	private int m_changelist = 276372;
     public bool m_isLiteVersion = true;
     public bool m_isAmazonBuild = false;
-    public bool m_isQuaveLorBuild = true;
+    public bool m_isDreamSkyBuild = true;
 
 
 	public GameVersion()

@@ -145,7 +145,7 @@ public class StoreTests : System.IDisposable
 		Tap("LevelPackButton");
 		Assert.Equal("normal_pack", SkyNet.LastPurchaseRequested);
 		GameVersion version = (GameVersion)typeof(Game).GetField("m_version", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
-		version.m_isQuaveLorBuild = false;
+		version.m_isDreamSkyBuild = false;
 		try
 		{
 			Tap("BuySpaceBucksButton");
@@ -154,7 +154,7 @@ public class StoreTests : System.IDisposable
 		}
 		finally
 		{
-			version.m_isQuaveLorBuild = true;
+			version.m_isDreamSkyBuild = true;
 		}
 		Tap("BuySpaceBucksButton");
 		Tap("DialogButton1");
