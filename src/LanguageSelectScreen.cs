@@ -32,26 +32,26 @@ public class LanguageSelectScreen : UIScreen
 	public float m_buttonRiseTimeMax = 0.25f;
 	public float m_buttonFallTimeMax = 0.15f;
 	private float m_timer;
-	private LanguageSelectScreen.State m_currState;
+	private State m_currState;
 
 	private void Start()
 	{
-		this.SetState(LanguageSelectScreen.State.Hidden);
+		SetState(State.Hidden);
 	}
 
-	public override void OnScreenStatusChange(UIScreen.eStatus activeStatus)
+	public override void OnScreenStatusChange(eStatus activeStatus)
 	{
 		switch (activeStatus)
 		{
-		case UIScreen.eStatus.IAmBackOnTop:
+		case eStatus.IAmBackOnTop:
 			break;
-		case UIScreen.eStatus.IGotPushedOn:
-			this.SetState(LanguageSelectScreen.State.FadeIn);
+		case eStatus.IGotPushedOn:
+			SetState(State.FadeIn);
 			break;
-		case UIScreen.eStatus.IGotPoppedOff:
-			this.SetState(LanguageSelectScreen.State.Hidden);
+		case eStatus.IGotPoppedOff:
+			SetState(State.Hidden);
 			break;
-		case UIScreen.eStatus.SomeoneOnTopOfMe:
+		case eStatus.SomeoneOnTopOfMe:
 			break;
 		default:
 			return;
@@ -68,108 +68,106 @@ public class LanguageSelectScreen : UIScreen
 		return true;
 	}
 
-	private void SetState(LanguageSelectScreen.State destState)
+	private void SetState(State destState)
 	{
-		this.m_currState = destState;
-		switch (this.m_currState)
+		m_currState = destState;
+		switch (m_currState)
 		{
-		case LanguageSelectScreen.State.Hidden:
-			this.HideAll();
+		case State.Hidden:
+			HideAll();
 			break;
-		case LanguageSelectScreen.State.FadeIn:
-			this.m_timer = this.m_fadeTimeMax;
-			this.m_fadeSprite.Hide(false);
-			UIUtils.SetColor(this.m_fadeSprite, new Color(0f, 0f, 0f, 0f));
+		case State.FadeIn:
+			m_timer = m_fadeTimeMax;
+			m_fadeSprite.Hide(false);
+			UIUtils.SetColor(m_fadeSprite, new Color(0f, 0f, 0f, 0f));
 			break;
-		case LanguageSelectScreen.State.ScaleUp:
+		case State.ScaleUp:
 			// The original width is captured only once, so reopening the screen does not read back
 			// the zero or partial width left by an earlier ScaleUp.
-			if (!this.m_bHaveDialogOrigSize)
+			if (!m_bHaveDialogOrigSize)
 			{
-				this.m_dialogOrigSize.x = this.m_dialogBox.width;
-				this.m_dialogOrigSize.y = this.m_dialogBox.height;
-				this.m_bHaveDialogOrigSize = true;
+				m_dialogOrigSize.x = m_dialogBox.width;
+				m_dialogOrigSize.y = m_dialogBox.height;
+				m_bHaveDialogOrigSize = true;
 			}
-			this.m_dialogBox.Hide(false);
+			m_dialogBox.Hide(false);
 			// The box starts at zero width with full height, so it widens horizontally only.
-			UIUtils.SetSize(this.m_dialogBox, 0f, this.m_dialogOrigSize.y);
-			this.m_timer = this.m_scaleOutTimeMax;
+			UIUtils.SetSize(m_dialogBox, 0f, m_dialogOrigSize.y);
+			m_timer = m_scaleOutTimeMax;
 			break;
-		case LanguageSelectScreen.State.TextAppear:
-			this.m_title.Hide(false);
+		case State.TextAppear:
+			m_title.Hide(false);
 			// Buttons become active together with the title but only the title fades in; the
 			// buttons appear at full opacity.
-			this.m_Buttons.SetActiveRecursively(true);
-			UIUtils.SetAlpha(this.m_title, 0f);
-			this.m_timer = this.m_textFadeTimeMax;
+			m_Buttons.SetActiveRecursively(true);
+			UIUtils.SetAlpha(m_title, 0f);
+			m_timer = m_textFadeTimeMax;
 			break;
-		case LanguageSelectScreen.State.Idle:
+		case State.Idle:
 			break;
 		default:
-			UnityEngine.Debug.LogError("Invalid/unsupported state encountered!");
+			Debug.LogError("Invalid/unsupported state encountered!");
 			break;
 		}
 	}
 
 	public override void OnUpdate(float uiDT)
 	{
-		switch (this.m_currState)
+		switch (m_currState)
 		{
-		case LanguageSelectScreen.State.Hidden:
+		case State.Hidden:
 			break;
-		case LanguageSelectScreen.State.FadeIn:
+		case State.FadeIn:
 			// The timer is clamped at zero so the last frame lands exactly on the final value
 			// before the state advances.
-			this.m_timer = Mathf.Max(this.m_timer - uiDT, 0f);
+			m_timer = Mathf.Max(m_timer - uiDT, 0f);
 			{
 				// Progress runs from 0 to 1 as the timer counts down; with a 0.25 s fade, 0.1 s
 				// elapsed gives 0.4, times 0.6 max alpha gives 0.24.
-				float num = 1f - this.m_timer / this.m_fadeTimeMax;
-				float sAlpha = num * this.m_fadeMaxAlpha;
-				UIUtils.SetAlpha(this.m_fadeSprite, sAlpha);
-				if (this.m_timer <= 0f)
+				float progress = 1f - m_timer / m_fadeTimeMax;
+				UIUtils.SetAlpha(m_fadeSprite, progress * m_fadeMaxAlpha);
+				if (m_timer <= 0f)
 				{
-					this.SetState(LanguageSelectScreen.State.ScaleUp);
+					SetState(State.ScaleUp);
 				}
 				break;
 			}
-		case LanguageSelectScreen.State.ScaleUp:
-			this.m_timer = Mathf.Max(this.m_timer - uiDT, 0f);
+		case State.ScaleUp:
+			m_timer = Mathf.Max(m_timer - uiDT, 0f);
 			{
-				float num2 = 1f - this.m_timer / this.m_scaleOutTimeMax;
-				float width = num2 * this.m_dialogOrigSize.x;
-				UIUtils.SetSize(this.m_dialogBox, width, this.m_dialogOrigSize.y);
-				if (this.m_timer <= 0f)
+				float progress = 1f - m_timer / m_scaleOutTimeMax;
+				float width = progress * m_dialogOrigSize.x;
+				UIUtils.SetSize(m_dialogBox, width, m_dialogOrigSize.y);
+				if (m_timer <= 0f)
 				{
-					this.SetState(LanguageSelectScreen.State.TextAppear);
+					SetState(State.TextAppear);
 				}
 				break;
 			}
-		case LanguageSelectScreen.State.TextAppear:
-			this.m_timer = Mathf.Max(this.m_timer - uiDT, 0f);
+		case State.TextAppear:
+			m_timer = Mathf.Max(m_timer - uiDT, 0f);
 			{
-				float sAlpha2 = 1f - this.m_timer / this.m_textFadeTimeMax;
-				UIUtils.SetAlpha(this.m_title, sAlpha2);
-				if (this.m_timer <= 0f)
+				UIUtils.SetAlpha(m_title, 1f - m_timer / m_textFadeTimeMax);
+				if (m_timer <= 0f)
 				{
-					this.SetState(LanguageSelectScreen.State.Idle);
+					SetState(State.Idle);
 				}
 				break;
 			}
-		case LanguageSelectScreen.State.Idle:
+		case State.Idle:
 			break;
 		default:
-			UnityEngine.Debug.LogError("Invalid/unsupported state encountered!");
+			Debug.LogError("Invalid/unsupported state encountered!");
 			break;
 		}
 	}
 
 	private void HideAll()
 	{
-		this.m_fadeSprite.Hide(true);
-		this.m_dialogBox.Hide(true);
-		this.m_title.Hide(true);
-		this.m_Buttons.SetActiveRecursively(false);
+		m_fadeSprite.Hide(true);
+		m_dialogBox.Hide(true);
+		m_title.Hide(true);
+		m_Buttons.SetActiveRecursively(false);
 	}
 
 	/// <summary>
@@ -189,61 +187,61 @@ public class LanguageSelectScreen : UIScreen
 	public void DEButtonPressed()
 	{
 		Language.SwitchLanguage(LanguageCode.DE);
-		this.OKButtonPressed();
+		OKButtonPressed();
 	}
 
 	public void ENButtonPressed()
 	{
 		Language.SwitchLanguage(LanguageCode.EN);
-		this.OKButtonPressed();
+		OKButtonPressed();
 	}
 
 	public void ESButtonPressed()
 	{
 		Language.SwitchLanguage(LanguageCode.ES);
-		this.OKButtonPressed();
+		OKButtonPressed();
 	}
 
 	public void FRButtonPressed()
 	{
 		Language.SwitchLanguage(LanguageCode.FR);
-		this.OKButtonPressed();
+		OKButtonPressed();
 	}
 
 	public void HKButtonPressed()
 	{
 		Language.SwitchLanguage(LanguageCode.ZHT);
-		this.OKButtonPressed();
+		OKButtonPressed();
 	}
 
 	public void ITButtonPressed()
 	{
 		Language.SwitchLanguage(LanguageCode.IT);
-		this.OKButtonPressed();
+		OKButtonPressed();
 	}
 
 	public void JAButtonPressed()
 	{
 		Language.SwitchLanguage(LanguageCode.JA);
-		this.OKButtonPressed();
+		OKButtonPressed();
 	}
 
 	public void KOButtonPressed()
 	{
 		Language.SwitchLanguage(LanguageCode.KO);
-		this.OKButtonPressed();
+		OKButtonPressed();
 	}
 
 	public void ZHCNButtonPressed()
 	{
 		Language.SwitchLanguage(LanguageCode.ZHS);
-		this.OKButtonPressed();
+		OKButtonPressed();
 	}
 
 	public void ZHTWButtonPressed()
 	{
 		// This button and the HK button both select the same code.
 		Language.SwitchLanguage(LanguageCode.ZHT);
-		this.OKButtonPressed();
+		OKButtonPressed();
 	}
 }
