@@ -445,8 +445,6 @@ public class GameInputManager
 	
 	private bool CheckGamepad()
 	{
-		bool gamepadEnabled = false;
-			
-		return gamepadEnabled;
+		return false;
 	}
 }

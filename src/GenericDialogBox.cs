@@ -137,10 +137,10 @@ public class GenericDialogBox : UIScreen
 		m_titleText.Hide( !bShow );
 		m_bodyText.Hide( !bShow );
 		m_cancelButton.Hide( !bShow );
-		int num = GetNumButtonsForLayout();
+		int numButtons = GetNumButtonsForLayout();
 		for ( int ii = 0; ii < m_buttons.Length; ++ii )
 		{
-			if ( bShow && ii < num )
+			if ( bShow && ii < numButtons )
 			{
 				m_buttons[ii].SetStats( ii * m_buttonAppearDelay, m_buttonMaxScale, m_buttonRiseTimeMax, m_buttonFallTimeMax, false );
 				m_buttons[ii].Hide( false );

@@ -39,7 +39,7 @@ public class TJVirtualGoodsBinding
 			gdb.SetBodyText("太空币不足");
 			gdb.SetLayoutType(GenericDialogBox.ButtonLayout.SingleSmall);
 			gdb.SetTinting(GenericDialogBox.Tinting.Warning);
-			gdb.SetButton0Delegate(new GenericDialogResultDelegate(NoNetworkDialogDelegate));
+			gdb.SetButton0Delegate(new GenericDialogResultDelegate(NotEnoughSpaceBucksDialogDelegate));
 			
 					int numButtons = gdb.GetNumButtonsForLayout();
 					for (int bi = 0; bi < numButtons; ++bi)
@@ -57,7 +57,7 @@ public class TJVirtualGoodsBinding
 		return result;
 	}
 
-	private static void NoNetworkDialogDelegate(int buttonIndex)
+	private static void NotEnoughSpaceBucksDialogDelegate(int buttonIndex)
 	{
 	}
 

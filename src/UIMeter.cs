@@ -184,9 +184,7 @@ public class UIMeter
 			// shown value. Example: with a start of 0.2, a target of 0.8 and a halfway timer, 0.5
 			// is shown.
 			float percentComplete = 1.0f - ( m_fillTimer / m_currPctFillTimeMax );
-			float currPctShown = Mathf.Lerp( m_originalPercentShown, m_percentFull, percentComplete );
-			
-			m_percentShown = currPctShown;
+			m_percentShown = Mathf.Lerp( m_originalPercentShown, m_percentFull, percentComplete );
 			UpdatePercentShown();
 			
 			if ( m_fillTimer <= 0.0f )
