@@ -2,8 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// The in-level camera. Spawn points push the settings it should follow; the last one pushed is
-/// in use.
+/// The in-level camera. Spawn points push the settings it should follow onto m_settingsStack.
 /// </summary>
 public class CameraScrolling : MonoBehaviour
 {

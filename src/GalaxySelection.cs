@@ -126,7 +126,7 @@ public class GalaxySelection : UIScreen
 			m_activeGalaxy = m_defaultGalaxy;
 		}
 
-		// The screen is activated without lerping, so a restart places the camera and ship at the
+		// The galaxy is activated without lerping, so a restart places the camera and ship at the
 		// saved galaxy straight away.
 		ActivateGalaxy(m_activeGalaxy, false);
 		
@@ -332,7 +332,7 @@ public class GalaxySelection : UIScreen
 			}
 			
 			// This state never persists. Showing a dialog and then switching to Idle both happen
-			// within this one SetState call, so the OnUpdate case for it only waits.
+			// within this one SetState call, so OnUpdate never sees it.
 			case State.LiteVersionReminder:
 			{
 				string specialOffer = string.Empty;
@@ -414,8 +414,8 @@ public class GalaxySelection : UIScreen
 	public override void OnUpdate(float uiDT)
 	{
 		Camera guicam = Game.Instance().GetUIScreenManager().GetGUICamera();
-		// All UI pieces are switched to the GUI camera whenever it changes. The next-galaxy
-		// button's camera serves as the change check.
+		// The map's buttons, totals and readout are switched to the GUI camera whenever it changes.
+		// The next-galaxy button's camera serves as the change check.
 		if(guicam != m_nextGalaxyButton.m_parentObj.renderCamera)
 		{
 			m_nextGalaxyButton.SetCamera(guicam);
@@ -615,8 +615,8 @@ public class GalaxySelection : UIScreen
 			m_travelingSpaceship.SetupAtNewGalaxy(newGalaxy.m_shipAnchor.transform.position);
 		}
 		
-		// The previous galaxy's star buttons must be hidden before the switch. After the switch,
-		// m_activeGalaxy no longer refers to them, and HideAll would miss them.
+		// The previous galaxy is kept so that its star buttons can be hidden after the switch, when
+		// m_activeGalaxy no longer refers to them and HideAll would miss them.
 		Galaxy prevGalaxy = m_activeGalaxy;
 		m_activeGalaxy = newGalaxy;
 		

@@ -195,8 +195,8 @@ public class Interactables
             mMouseActive = false;
         }
 
-        // Overrides the End set just above only while the button is still held; after a release it
-        // stays End at the release position.
+        // While the button is held, from its Down frame on, the slot is Begin at the mouse position;
+        // a release has already cleared mMouseActive, so the slot stays End at the release position.
         if (mMouseActive)
         {
             newTouchState.mState = TouchState.eTouchState.Begin;
@@ -299,8 +299,8 @@ public class Interactables
 
                 if (interactable != null)
                 {
-                    // Moving onto a different object ends the old one before the new one keeps
-                    // focus.
+                    // Moving onto a different object gives the new one focus; the old one is let go
+                    // below, after the new one has had its touch.
                     if (lostInteract != null && lostInteract != interactable)
                     {
                         lostFocus = true;

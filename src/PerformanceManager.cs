@@ -1,5 +1,5 @@
 /// <summary>
-/// The device's performance level, which Game reads to tune settings after a level load.
+/// The device's performance level, which Game reads to tune settings when it starts a level load.
 /// </summary>
 public class PerformanceManager
 {

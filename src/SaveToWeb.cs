@@ -67,7 +67,7 @@ public class SaveToWeb : MonoBehaviour
             gameChunkData = gameChunkData + chunk.ToString() + "-" + chunkPurchased + "-";
         }
 
-        // Parse inventory count
+        // Each inventory item's type, count and time stamp
         string itemData = Game.Instance().GetInventoryManager().ToString();
 
         string playerMetrics = CreatePlayerMetrics();
