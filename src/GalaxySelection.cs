@@ -881,8 +881,8 @@ public class GalaxySelection : UIScreen
 					dlg.SetButton2Delegate(cheatDelegate);
 				}
 
-				int num = dlg.GetNumButtonsForLayout();
-				for(int ii=0; ii<num; ii++)
+				int numButtons = dlg.GetNumButtonsForLayout();
+				for(int ii=0; ii<numButtons; ii++)
 				{
 					CaptionButton button = dlg.GetButtonForIndex(ii);
 					if(ii == 0)
@@ -954,8 +954,8 @@ public class GalaxySelection : UIScreen
 				}
 				
 				
-				int num = dlg.GetNumButtonsForLayout();
-				for(int ii=0; ii<num; ii++)
+				int numButtons = dlg.GetNumButtonsForLayout();
+				for(int ii=0; ii<numButtons; ii++)
 				{
 					CaptionButton button = dlg.GetButtonForIndex(ii);
 					if(ii == 0)
