@@ -548,10 +548,10 @@ public class Game : MonoBehaviour
     {
     }
     
-    public void SetStarsLevelNames( ref List<string> m_levelNames)
+    public void SetStarsLevelNames( ref List<string> levelNames)
     {
         // The caller's list is stored by reference, so later changes to it show up here.
-        m_levelsInThisStar = m_levelNames;
+        m_levelsInThisStar = levelNames;
     }
 
     public List<string> GetLevelsInThisStar()
